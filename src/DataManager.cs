@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using GooglePlayGames;
-using GooglePlayGames.BasicApi.Events;
 using HDDefine;
 using GooglePlayGames.BasicApi;
 

@@ -411,9 +411,9 @@ public class RankingInfoCell : MonoBehaviour {
 		break;
 		case HDDefine.DungeonType.GoldDungeon:
 		{
-			// The gold ticket count is read from GoldTicketTime; fewer than 5 only shows a toast
+			// The gold ticket count is read from mGoldDungeonTicket; fewer than 5 only shows a toast
 			// and spends nothing.
-			if((float)DataManager.instance.GoldTicketTime >= 5f) {
+			if((int)DataManager.instance.mGoldDungeonTicket >= 5) {
 				DataManager.instance.UseTicket(5, HDDefine.SelectDungeonType.GoldDungeon);
 				DataManager.instance.addDailyMission(HDDefine.DailyMissionType.SpecialDungeon, 1);
 				// Building exp scales with mSpecialTicket read after UseTicket, so it uses the

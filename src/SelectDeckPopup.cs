@@ -447,7 +447,7 @@ public class SelectDeckPopup : HDPopup.PopupBase
     /// </summary>
     private string GetHeroJobSpriteName(int index)
     {
-        if (DM.vHeroJobList.Count < index)
+        if (DM.vHeroJobList.Count <= index)
         {
             index = 0;
             DM.vDeckStorage[DM.mDeckType].HeroIndexs[0] = 0;
@@ -506,12 +506,12 @@ public class SelectDeckPopup : HDPopup.PopupBase
 
     public void ClickYesButton()
     {
-        // Ignores repeat presses. The flag is shared with JoinDungeon, so a set flag also blocks
-        // joining.
+        // Ignores repeat presses. JoinDungeon sets the flag it shares with the countdown and
+        // joins.
         if (mClickFlag)
             return;
 
-        mClickFlag = true;
+        JoinDungeon();
     }
 
     private void DeleteMethod()

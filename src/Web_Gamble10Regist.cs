@@ -91,6 +91,7 @@ public class Web_Gamble10Regist : NetworkBase
 			writer.WriteObjectStart();
 
 			writer.WritePropertyName("idx");
+			writer.Write(mUOList[i].UniversalIndex);
 
 			writer.WritePropertyName("option");
 			writer.WriteArrayStart();

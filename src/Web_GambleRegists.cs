@@ -108,6 +108,7 @@ public class Web_GambleRegists : NetworkBase
             writer.WriteObjectStart();
 
             writer.WritePropertyName("idx");
+            writer.Write(mUO.UniversalIndex);
 
             writer.WritePropertyName("option");
             writer.WriteArrayStart();

@@ -3,7 +3,6 @@ using HDSocial;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Networking;
 
 namespace HDSound
 {

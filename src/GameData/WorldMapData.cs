@@ -1,0 +1,154 @@
+using System.Collections.Generic;
+using HDDefine;
+using HDStruct;
+
+/// <summary>
+/// 월드맵 표: 난이도 / 월드 / 스테이지별 입장 티켓, 골드 보상, 룬 보상 확률.
+/// </summary>
+public class WorldMapData : HDDataFile
+{
+	private Dictionary<WorldMapDifficultyType, List<List<WorldMapInfoData>>> mData = new Dictionary<WorldMapDifficultyType, List<List<WorldMapInfoData>>>();
+
+	public WorldMapData() : base("WorldMap") { }
+
+	public WorldMapInfoData GetStageData(WorldMapDifficultyType dType, int world, int stage)
+	{
+		return mData[dType][world][stage];
+	}
+
+	public int GetWorldCount(WorldMapDifficultyType dType)
+	{
+		return mData[dType].Count;
+	}
+
+	public int GetStageCount(WorldMapDifficultyType dType, int world)
+	{
+		return mData[dType][world].Count;
+	}
+
+	protected override void readRow()
+	{
+		WorldMapInfoData data = new WorldMapInfoData();
+		data.eDifficulty = (WorldMapDifficultyType)getInt();
+		data.nWorldIndex = getInt();
+		data.nStageIndex = getInt();
+		data.nNeedTicket = getInt();
+		data.nGold.Min = getInt();
+		data.nGold.Max = getInt();
+		data.nTotalRunePer = getInt();
+		// 룬 확률과 룬 번호는 "a,b,c" 로 같은 수만큼
+		data.vRunePerList = ParseList(getString());
+		data.vRuneIndexList = ParseList(getString());
+
+		if (!mData.ContainsKey(data.eDifficulty))
+			mData.Add(data.eDifficulty, new List<List<WorldMapInfoData>>());
+		List<List<WorldMapInfoData>> worlds = mData[data.eDifficulty];
+		while (worlds.Count <= data.nWorldIndex)
+			worlds.Add(new List<WorldMapInfoData>());
+		worlds[data.nWorldIndex].Add(data);
+	}
+
+	static int[] ParseList(string s)
+	{
+		string[] parts = s.Split(',');
+		int[] list = new int[parts.Length];
+		for (int i = 0; i < parts.Length; i++)
+			list[i] = int.Parse(parts[i]);
+		return list;
+	}
+}
+
+/// <summary>
+/// 주간(속성) 던전 표: 던전 종류별 층마다 속성석 보상 범위.
+/// </summary>
+public class WeeklyDungeonData : HDDataFile
+{
+	private Dictionary<DungeonType, List<WeeklyDungeonInfoData>> mData = new Dictionary<DungeonType, List<WeeklyDungeonInfoData>>();
+
+	public WeeklyDungeonData() : base("WeeklyDungeon") { }
+
+	/// floorIndex 는 0 부터 (선택 층 - 1)
+	public MiniMax GetRewardCount(DungeonType dType, int floorIndex)
+	{
+		return mData[dType][floorIndex].mRewardCount;
+	}
+
+	public int GetFloorCount(DungeonType dType)
+	{
+		return mData[dType].Count;
+	}
+
+	protected override void readRow()
+	{
+		WeeklyDungeonInfoData data = new WeeklyDungeonInfoData();
+		data.eDungeonType = (DungeonType)getInt();
+		data.nFloor = getInt();
+		data.mRewardCount.Min = getInt();
+		data.mRewardCount.Max = getInt();
+		if (!mData.ContainsKey(data.eDungeonType))
+			mData.Add(data.eDungeonType, new List<WeeklyDungeonInfoData>());
+		mData[data.eDungeonType].Add(data);
+	}
+}
+
+/// <summary>
+/// 보물 던전 표: 층마다 몬스터 순서별 보상.
+/// </summary>
+public class TreasureDungeonData : HDDataFile
+{
+	private List<List<TreasureDungeonMonData>> mData = new List<List<TreasureDungeonMonData>>();
+
+	public TreasureDungeonData() : base("TreasureDungeon") { }
+
+	/// floorIndex 는 0 부터 (선택 층 - 1)
+	public TreasureDungeonMonData GetMonsterInfo(int floorIndex, int order)
+	{
+		return mData[floorIndex][order];
+	}
+
+	public int GetFloorCount()
+	{
+		return mData.Count;
+	}
+
+	protected override void readRow()
+	{
+		TreasureDungeonMonData data = new TreasureDungeonMonData();
+		data.nFloor = getInt();
+		data.nOrder = getInt();
+		data.nMonsterIndex = getInt();
+		data.nRewardGold = getInt();
+		data.nRewardStar3Percent = getInt();
+		data.nRewardStar4Percent = getInt();
+		data.nRewardStar5Percent = getInt();
+		while (mData.Count < data.nFloor)
+			mData.Add(new List<TreasureDungeonMonData>());
+		mData[data.nFloor - 1].Add(data);
+	}
+}
+
+/// <summary>
+/// 몬스터 표: 몬스터 번호로 찾는다.
+/// </summary>
+public class MonsterData : HDDataFile
+{
+	private Dictionary<int, MonsterInfoData> mData = new Dictionary<int, MonsterInfoData>();
+
+	public MonsterData() : base("Monster") { }
+
+	public MonsterInfoData GetData(int index)
+	{
+		return mData[index];
+	}
+
+	protected override void readRow()
+	{
+		MonsterInfoData data = new MonsterInfoData();
+		data.nIndex = getInt();
+		data.strName = getString();
+		data.strSpriteName = getString();
+		data.eAttributeType = (AttributeType)getInt();
+		data.nHP = long.Parse(getString());
+		mData.Add(data.nIndex, data);
+	}
+}

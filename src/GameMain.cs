@@ -1,0 +1,79 @@
+using UnityEngine;
+using HDDefine;
+using HDSound;
+using HDSocial;
+
+/// <summary>
+/// 씬의 시작점. Awake 에서 데이터 매니저를 잡아 초기화하고, Start 에서 사운드, 로그인, 광고, 결제를 시작한다.
+/// 여러 화면이 함께 쓰는 메인 UI 오브젝트를 들고 있다.
+/// </summary>
+public class GameMain : MonoBehaviour
+{
+	public static GameMain instance;
+
+	public DataManager DataController;
+
+	// 마을 퀵메뉴 알림 아이콘 (TotalBuildingType 순)
+	public UISprite[] TownQuickMenuNotiObjects;
+	// 메인 탭 알림 아이콘 (뽑기 확정권이 남아 있을 때)
+	public GameObject MainTabNotiObject;
+
+	public GameObject DailyGetButtonObject;
+	public GameObject DailyGetHammerObject;
+	public GameObject TodayRewardButtonObject;
+	public HDLabel WorldTicketLabel;
+
+	public UIWidget MenuWidget;
+	public UIWidget MenuArrowWidget;
+	public GameObject GuideUIObject;
+	public GameObject AssistUIObject;
+	public GameObject SpecialDungeonBottomBlock;
+	// 월드맵 화면
+	public GameObject WorldMapObject;
+
+	// 던전에서 월드맵으로 돌아왔는지 (월드 / 드래곤 레이드)
+	public bool ComebackWorldMap;
+	public bool ComebackDragonRaid;
+
+	// 시작 작업이 끝났는지 (Start 완료)
+	public bool StartFlag;
+
+	void Awake()
+	{
+		instance = this;
+		DataController = FindObjectOfType<DataManager>();
+		DataController.GM = this;
+		DataController.DataInitialize();
+	}
+
+	void Start()
+	{
+		SoundManager.instance.Initialize();
+		SoundManager.instance.PlayBGM(eSound.VillageBGM);
+		SocialManager.instance.Initialize();
+		SocialManager.instance.Login();
+		MainTabNotiCheck();
+		StartFlag = true;
+	}
+
+	// 뽑기 확정권이 하나라도 남아 있으면 메인 탭 알림을 켠다
+	public void MainTabNotiCheck()
+	{
+		bool noti = false;
+		for (int i = 0; i < DataController.sGambleDefines.Length; i++)
+		{
+			if (DataController.sGambleDefines[i].Value > 0)
+			{
+				noti = true;
+			}
+		}
+		MainTabNotiObject.SetActive(noti);
+	}
+
+	// 던전 화면을 닫고 월드맵 화면으로 들어간다
+	public void JoinWorldMap()
+	{
+		SpecialDungeonBottomBlock.SetActive(false);
+		WorldMapObject.SetActive(true);
+	}
+}
