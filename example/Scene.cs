@@ -10,7 +10,7 @@ using UnityEngine;
 public static class Scene
 {
 	static readonly Type[] Parts = {
-		typeof(GameMain), typeof(DataManager), typeof(HDPopup.PopupManager), typeof(NetworkManager),
+		typeof(GameMain), typeof(DataManager), typeof(HDPopup.PopupManager), typeof(HDNetwork.NetworkManager),
 		typeof(HDSceneManager), typeof(HDStore.StoreManager), typeof(Purchaser), typeof(AdsManager),
 		typeof(HDSound.SoundManager), typeof(HDSocial.SocialManager) };
 
@@ -44,6 +44,7 @@ public static class Scene
 	// The start-up's asynchronous work has answered: sign-in, the ad loads and the store set-up.
 	public static bool Started()
 	{
-		return HDSocial.SocialManager.instance.m_bConnectCompleteFlag && AdsManager.Instance != null && AdsManager.Instance.IsLoaded();
+		return HDSocial.SocialManager.instance.m_bConnectCompleteFlag && AdsManager.Instance != null && AdsManager.Instance.IsLoaded()
+			&& Purchaser.Instance.Price((Purchaser.IAPProduct)0) != "-";
 	}
 }

@@ -1,10 +1,9 @@
 using UnityEngine;
-using HDDefine;
 using HDSound;
 using HDSocial;
 
 /// <summary>
-/// 씬의 시작점. Awake 에서 데이터 매니저를 잡아 초기화하고, Start 에서 사운드, 로그인, 광고, 결제를 시작한다.
+/// 씬의 시작점. Awake 에서 데이터 매니저를 잡아 초기화하고, Start 에서 사운드와 로그인을 시작한다.
 /// 여러 화면이 함께 쓰는 메인 UI 오브젝트를 들고 있다.
 /// </summary>
 public class GameMain : MonoBehaviour
@@ -15,7 +14,7 @@ public class GameMain : MonoBehaviour
 
 	// 마을 퀵메뉴 알림 아이콘 (TotalBuildingType 순)
 	public UISprite[] TownQuickMenuNotiObjects;
-	// 메인 탭 알림 아이콘 (뽑기 확정권이 남아 있을 때)
+	// 메인 탭 알림 아이콘 (뽑기권이 남아 있을 때)
 	public GameObject MainTabNotiObject;
 
 	public GameObject DailyGetButtonObject;
@@ -35,9 +34,6 @@ public class GameMain : MonoBehaviour
 	public bool ComebackWorldMap;
 	public bool ComebackDragonRaid;
 
-	// 시작 작업이 끝났는지 (Start 완료)
-	public bool StartFlag;
-
 	void Awake()
 	{
 		instance = this;
@@ -46,20 +42,21 @@ public class GameMain : MonoBehaviour
 		DataController.DataInitialize();
 	}
 
+	// 광고(AdsManager)와 결제(Purchaser)는 각자의 Start 에서 시작한다
 	void Start()
 	{
+		// 음악 설정은 Initialize 가 불러오고 PlayBGM 이 따른다
 		SoundManager.instance.Initialize();
 		SoundManager.instance.PlayBGM(eSound.VillageBGM);
 		SocialManager.instance.Initialize();
 		SocialManager.instance.Login();
 		MainTabNotiCheck();
-		StartFlag = true;
 	}
 
-	// 뽑기 확정권이 하나라도 남아 있으면 메인 탭 알림을 켠다
+	// 뽑기권(일반, 레어, 등급 확정권)이 하나라도 남아 있으면 메인 탭 알림을 켠다
 	public void MainTabNotiCheck()
 	{
-		bool noti = false;
+		bool noti = DataController.sGambleNormal.Value > 0 || DataController.sGambleBest.Value > 0;
 		for (int i = 0; i < DataController.sGambleDefines.Length; i++)
 		{
 			if (DataController.sGambleDefines[i].Value > 0)
@@ -70,10 +67,15 @@ public class GameMain : MonoBehaviour
 		MainTabNotiObject.SetActive(noti);
 	}
 
-	// 던전 화면을 닫고 월드맵 화면으로 들어간다
+	// 로딩 벽을 띄우고 월드맵 화면으로 바꾼다
 	public void JoinWorldMap()
 	{
-		SpecialDungeonBottomBlock.SetActive(false);
+		HDSceneManager.instance.loadingWallSetting(0);
+		HDSceneManager.instance.ChangeView(ShowWorldMap, null);
+	}
+
+	void ShowWorldMap()
+	{
 		WorldMapObject.SetActive(true);
 	}
 }

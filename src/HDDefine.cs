@@ -52,5 +52,5 @@ namespace HDDefine
 		HeroMaster = 24, Hero1, Hero2, Hero3, Hero4, // StoreManager.PackageInit: 미보유 24, 보유 24 + 강화 + 1
 		BestRune, Rune10
 	}
-	public enum PackageConditionType { None = 0 }
+	public enum PackageConditionType { NormalDungeonBestLevel = 0 } // 패키지 nMissionType - 1
 }

@@ -48,7 +48,6 @@ namespace HDStruct
 	/// 던전 하나의 진행 상태
 	public class DungeonData
 	{
-		public DungeonType eDungeonType;
 		public string DungeonName;
 		public bool mUnlockFlag;
 		public SecValueInt32 sDungeonLevel;
@@ -83,7 +82,6 @@ namespace HDStruct
 	/// 마을 능력 하나의 현재 레벨과 비용
 	public class VillageAbilityInfo
 	{
-		public VillageAbilityType mVillageAbilityType;
 		public int mLevel;
 		public int mCost;
 	}
@@ -91,7 +89,6 @@ namespace HDStruct
 	/// 마을 건물 하나의 레벨과 경험치
 	public class VillageInfo
 	{
-		public BuildingType mBuildingType;
 		public int mLevel;
 		public int mExp;
 	}
@@ -137,12 +134,9 @@ namespace HDStruct
 	/// 마을 능력 표의 한 줄: 어느 건물의 어느 능력이며 최대 레벨이 얼마인지
 	public class VillageAbilityInfoData
 	{
-		public int mIndex;
-		public BuildingType mBuildingType;
 		public VillageAbilityType mVillageAbilityType;
 		public int mLevelLimit;
 		public int mBaseCost;
-		public int mAccCost;
 		public float mAbilityValue;
 	}
 
@@ -172,37 +166,24 @@ namespace HDStruct
 
 	public class WeaponLevelInfo
 	{
-		public Grade mGrade;
-		public int mLevel;
 		public int mExp;
 	}
 
 	public class SkillInfo
 	{
 		public int mIndex;
-		public Grade mGrade;
-		public int mTier;
-		public SkillUseType mUseType;
-		public int mSkillIndex;
-		public string mName;
-		public MiniMax mAbility;
 	}
 
 	public class MagicStoneStoreData
 	{
-		public int nIndex;
 		public string strTitle;
 		public string strComment;
 		public int nGiveValue;
-		public int nCost;
 	}
 
 	public class ItemStoreData
 	{
-		public int nIndex;
-		public string strTitle;
 		public int nGiveValue;
-		public int nCost;
 	}
 
 	public class PackageStoreData
@@ -220,9 +201,6 @@ namespace HDStruct
 
 	public class WorldMapInfoData
 	{
-		public WorldMapDifficultyType eDifficulty;
-		public int nWorldIndex;
-		public int nStageIndex;
 		public int nNeedTicket;
 		public SecMiniMax nGold;
 		public int nTotalRunePer;
@@ -230,18 +208,8 @@ namespace HDStruct
 		public int[] vRuneIndexList;
 	}
 
-	public class WeeklyDungeonInfoData
-	{
-		public DungeonType eDungeonType;
-		public int nFloor;
-		public MiniMax mRewardCount;
-	}
-
 	public class TreasureDungeonMonData
 	{
-		public int nFloor;
-		public int nOrder;
-		public int nMonsterIndex;
 		public int nRewardGold;
 		public int nRewardStar3Percent;
 		public int nRewardStar4Percent;
@@ -251,8 +219,6 @@ namespace HDStruct
 	public class MonsterInfoData
 	{
 		public int nIndex;
-		public string strName;
-		public string strSpriteName;
 		public AttributeType eAttributeType;
 		public long nHP;
 	}

@@ -4,6 +4,7 @@ using HDStruct;
 using HDDefine;
 using HDNetwork;
 using HDNative;
+using HDPopup;
 using LitJson;
 
 using System;

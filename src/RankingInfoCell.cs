@@ -125,7 +125,7 @@ public class RankingInfoCell : MonoBehaviour {
 					AttributeSprites[i].gameObject.SetActive(false);
 					GradeSprites[i].gameObject.SetActive(false);
 					mWeaponNoneSprite[i].SetActive(false);
-				} else if(DataManager.instance.mWeaponData.IsExistWeapon(mRankingData.vUOs[i].ItemInfoIndex) == true) {
+				} else if(DataManager.instance.mWeaponData.GetExistWeapon(mRankingData.vUOs[i].ItemInfoIndex) == true) {
 
 					HDStruct.WeaponInfo wi = DataManager.instance.mWeaponData.GetWeaponInfo(mRankingData.vUOs[i].ItemInfoIndex);
 					
@@ -231,7 +231,7 @@ public class RankingInfoCell : MonoBehaviour {
 					AttributeSprites[i].gameObject.SetActive(false);
 					GradeSprites[i].gameObject.SetActive(false);
 					mWeaponNoneSprite[i].gameObject.SetActive(false);
-				} else if(DataManager.instance.mWeaponData.IsExistWeapon(mRankingData.vUOs[i].ItemInfoIndex) == true) {
+				} else if(DataManager.instance.mWeaponData.GetExistWeapon(mRankingData.vUOs[i].ItemInfoIndex) == true) {
 
 					HDStruct.WeaponInfo wi = DataManager.instance.mWeaponData.GetWeaponInfo(mRankingData.vUOs[i].ItemInfoIndex);
 					

@@ -23,12 +23,11 @@ public class MagicStoneStoreTable : HDDataFile
 	protected override void readRow()
 	{
 		MagicStoneStoreData data = new MagicStoneStoreData();
-		data.nIndex = getInt();
+		int nIndex = getInt();
 		data.strTitle = getString();
 		data.strComment = getString();
 		data.nGiveValue = getInt();
-		data.nCost = getInt();
-		mData.Add(data);
+		mData.Insert(nIndex, data);
 	}
 }
 
@@ -49,11 +48,9 @@ public class ItemStoreTable : HDDataFile
 	protected override void readRow()
 	{
 		ItemStoreData data = new ItemStoreData();
-		data.nIndex = getInt();
-		data.strTitle = getString();
+		int nIndex = getInt();
 		data.nGiveValue = getInt();
-		data.nCost = getInt();
-		mData.Add(data);
+		mData.Insert(nIndex, data);
 	}
 }
 

@@ -21,15 +21,14 @@ public class VillageAbilityData : HDDataFile
 	protected override void readRow()
 	{
 		VillageAbilityInfoData data = new VillageAbilityInfoData();
-		data.mIndex = getInt();
-		data.mBuildingType = (BuildingType)getInt();
+		int nIndex = getInt();
+		BuildingType bType = (BuildingType)getInt();
 		data.mVillageAbilityType = (VillageAbilityType)getInt();
 		data.mLevelLimit = getInt();
 		data.mBaseCost = getInt();
-		data.mAccCost = getInt();
 		data.mAbilityValue = getFloat();
-		if (!mData.ContainsKey(data.mBuildingType))
-			mData.Add(data.mBuildingType, new List<VillageAbilityInfoData>());
-		mData[data.mBuildingType].Add(data);
+		if (!mData.ContainsKey(bType))
+			mData.Add(bType, new List<VillageAbilityInfoData>());
+		mData[bType].Add(data);
 	}
 }

@@ -67,12 +67,12 @@ public class WeaponLevelData : HDDataFile
 	protected override void readRow()
 	{
 		WeaponLevelInfo data = new WeaponLevelInfo();
-		data.mGrade = (Grade)getInt();
-		data.mLevel = getInt();
+		Grade grade = (Grade)getInt();
+		int level = getInt();
 		data.mExp = getInt();
-		if (!mData.ContainsKey(data.mGrade))
-			mData.Add(data.mGrade, new Dictionary<int, WeaponLevelInfo>());
-		mData[data.mGrade].Add(data.mLevel, data);
+		if (!mData.ContainsKey(grade))
+			mData.Add(grade, new Dictionary<int, WeaponLevelInfo>());
+		mData[grade].Add(level, data);
 	}
 }
 
@@ -100,13 +100,10 @@ public class SkillData : HDDataFile
 	{
 		SkillInfo data = new SkillInfo();
 		data.mIndex = getInt();
-		data.mGrade = (Grade)getInt();
-		data.mTier = getInt();
-		data.mUseType = (SkillUseType)getInt();
-		data.mSkillIndex = getInt();
-		data.mName = getString();
-		data.mAbility.Min = getInt();
-		data.mAbility.Max = getInt();
-		mData.Add(Key(data.mGrade, data.mTier, data.mUseType, data.mSkillIndex), data);
+		Grade grade = (Grade)getInt();
+		int tier = getInt();
+		SkillUseType useType = (SkillUseType)getInt();
+		int skillIndex = getInt();
+		mData.Add(Key(grade, tier, useType, skillIndex), data);
 	}
 }

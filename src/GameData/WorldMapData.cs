@@ -29,9 +29,9 @@ public class WorldMapData : HDDataFile
 	protected override void readRow()
 	{
 		WorldMapInfoData data = new WorldMapInfoData();
-		data.eDifficulty = (WorldMapDifficultyType)getInt();
-		data.nWorldIndex = getInt();
-		data.nStageIndex = getInt();
+		WorldMapDifficultyType dType = (WorldMapDifficultyType)getInt();
+		int world = getInt();
+		int stage = getInt();
 		data.nNeedTicket = getInt();
 		data.nGold.Min = getInt();
 		data.nGold.Max = getInt();
@@ -40,12 +40,13 @@ public class WorldMapData : HDDataFile
 		data.vRunePerList = ParseList(getString());
 		data.vRuneIndexList = ParseList(getString());
 
-		if (!mData.ContainsKey(data.eDifficulty))
-			mData.Add(data.eDifficulty, new List<List<WorldMapInfoData>>());
-		List<List<WorldMapInfoData>> worlds = mData[data.eDifficulty];
-		while (worlds.Count <= data.nWorldIndex)
+		// 스테이지는 월드마다 번호 순서대로 나온다
+		if (!mData.ContainsKey(dType))
+			mData.Add(dType, new List<List<WorldMapInfoData>>());
+		List<List<WorldMapInfoData>> worlds = mData[dType];
+		while (worlds.Count <= world)
 			worlds.Add(new List<WorldMapInfoData>());
-		worlds[data.nWorldIndex].Add(data);
+		worlds[world].Insert(stage, data);
 	}
 
 	static int[] ParseList(string s)
@@ -63,14 +64,14 @@ public class WorldMapData : HDDataFile
 /// </summary>
 public class WeeklyDungeonData : HDDataFile
 {
-	private Dictionary<DungeonType, List<WeeklyDungeonInfoData>> mData = new Dictionary<DungeonType, List<WeeklyDungeonInfoData>>();
+	private Dictionary<DungeonType, List<MiniMax>> mData = new Dictionary<DungeonType, List<MiniMax>>();
 
 	public WeeklyDungeonData() : base("WeeklyDungeon") { }
 
 	/// floorIndex 는 0 부터 (선택 층 - 1)
 	public MiniMax GetRewardCount(DungeonType dType, int floorIndex)
 	{
-		return mData[dType][floorIndex].mRewardCount;
+		return mData[dType][floorIndex];
 	}
 
 	public int GetFloorCount(DungeonType dType)
@@ -80,14 +81,15 @@ public class WeeklyDungeonData : HDDataFile
 
 	protected override void readRow()
 	{
-		WeeklyDungeonInfoData data = new WeeklyDungeonInfoData();
-		data.eDungeonType = (DungeonType)getInt();
-		data.nFloor = getInt();
-		data.mRewardCount.Min = getInt();
-		data.mRewardCount.Max = getInt();
-		if (!mData.ContainsKey(data.eDungeonType))
-			mData.Add(data.eDungeonType, new List<WeeklyDungeonInfoData>());
-		mData[data.eDungeonType].Add(data);
+		DungeonType dType = (DungeonType)getInt();
+		int floor = getInt();
+		MiniMax reward;
+		reward.Min = getInt();
+		reward.Max = getInt();
+		// 층은 1 부터 순서대로 나온다
+		if (!mData.ContainsKey(dType))
+			mData.Add(dType, new List<MiniMax>());
+		mData[dType].Insert(floor - 1, reward);
 	}
 }
 
@@ -114,16 +116,15 @@ public class TreasureDungeonData : HDDataFile
 	protected override void readRow()
 	{
 		TreasureDungeonMonData data = new TreasureDungeonMonData();
-		data.nFloor = getInt();
-		data.nOrder = getInt();
-		data.nMonsterIndex = getInt();
+		int floor = getInt();
+		int order = getInt();
 		data.nRewardGold = getInt();
 		data.nRewardStar3Percent = getInt();
 		data.nRewardStar4Percent = getInt();
 		data.nRewardStar5Percent = getInt();
-		while (mData.Count < data.nFloor)
+		while (mData.Count < floor)
 			mData.Add(new List<TreasureDungeonMonData>());
-		mData[data.nFloor - 1].Add(data);
+		mData[floor - 1].Insert(order, data);
 	}
 }
 
@@ -145,8 +146,6 @@ public class MonsterData : HDDataFile
 	{
 		MonsterInfoData data = new MonsterInfoData();
 		data.nIndex = getInt();
-		data.strName = getString();
-		data.strSpriteName = getString();
 		data.eAttributeType = (AttributeType)getInt();
 		data.nHP = long.Parse(getString());
 		mData.Add(data.nIndex, data);

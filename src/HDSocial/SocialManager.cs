@@ -130,7 +130,8 @@ namespace HDSocial
                     {
                         if(Social.localUser.authenticated)
                         {
-                            
+                            PlayGamesPlatform.Instance.SignOut();
+                            m_bLoginFlag = false;
                         }
                     }
                     break;

@@ -6,7 +6,6 @@ using HDDefine;
 using HDPopup;
 using HDTextLanguage;
 using HDModel;
-using HDUtil;
 
 using System;
 

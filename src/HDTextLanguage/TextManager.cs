@@ -51,6 +51,7 @@ namespace HDTextLanguage
 			return mTexts.TryGetValue(key, out text) ? text : key;
 		}
 
+		// 라벨에 지금 언어의 글꼴을 입힌다. NGUI 스탠드인의 UILabel 에는 글꼴 칸이 없어 입힐 것이 없다.
 		public void SetFont(UILabel label)
 		{
 		}

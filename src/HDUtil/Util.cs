@@ -48,8 +48,8 @@ public class Util
 		{
 			sprite.width = sprite.height = 1;
 		}
-		float scale = Mathf.Min(width * (1f - margin * 2f) / sprite.width, height * (1f - margin * 2f) / sprite.height);
-		sprite.width = Mathf.RoundToInt(sprite.width * scale);
-		sprite.height = Mathf.RoundToInt(sprite.height * scale);
+		float scale = Math.Min(width * (1f - margin * 2f) / sprite.width, height * (1f - margin * 2f) / sprite.height);
+		sprite.width = (int)Math.Round(sprite.width * scale);
+		sprite.height = (int)Math.Round(sprite.height * scale);
 	}
 }

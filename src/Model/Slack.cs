@@ -144,8 +144,7 @@ namespace Model
             headerData.Add("Content-Type", "application/json; charset=utf-8");
 
             string url = string.Empty;
-            // Chooses the webhook for the channel. Abusing has no case here, so url keeps its
-            // initial empty value for that channel.
+            // Chooses the webhook for the channel.
             switch (channel)
             {
                 case Channel.VOC:
@@ -156,6 +155,9 @@ namespace Model
                     break;
                 case Channel.Server:
                     url = serverURL;
+                    break;
+                case Channel.Abusing:
+                    url = ABUSINGUrl;
                     break;
             }
             // WWW starts the request as soon as it is constructed. The caller must yield on or

@@ -94,7 +94,7 @@ public class ShopPopup : PopupBase
 		var original = DM.mPackageStoreData.GetOriginalData();
 		for (int i = 0; i < original.Count; i++)
 		{
-			if ((original[i][0].nProductType == 0 && DM.vPackageBuyInfo[i] == false) || original[i][0].nProductType == 1)
+			if ((original[i][0].nProductType == 0 && DM.vPackageBuyInfo[original[i][0].nPackageNumber] == false) || original[i][0].nProductType == 1)
 			{
 				vPackageDataList.Add(vPackageDataList.Count, original[i]);
 			}

@@ -58,6 +58,8 @@ namespace GoogleMobileAds.Api
         public static bool FailLoads { get; set; }
         public static bool CloseWithoutReward { get; set; }
         public static int VideoFrames { get; set; } = 300;
+        // Frames a load takes to answer (a slow network when raised).
+        public static int LoadFrames { get; set; } = 1;
 
         static RewardBasedVideoAd s_instance;
         public static RewardBasedVideoAd Instance => s_instance ??= new RewardBasedVideoAd();
@@ -76,7 +78,7 @@ namespace GoogleMobileAds.Api
         {
             LastAdUnitId = adUnitId;
             LoadCount++;
-            Engine.After(1, () =>
+            Engine.After(LoadFrames, () =>
             {
                 if (FailLoads) OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No fill" });
                 else { m_loaded = true; OnAdLoaded?.Invoke(this, EventArgs.Empty); }
@@ -106,6 +108,7 @@ namespace GoogleMobileAds.Api
             FailLoads = false;
             CloseWithoutReward = false;
             VideoFrames = 300;
+            LoadFrames = 1;
         }
     }
 
@@ -123,11 +126,13 @@ namespace GoogleMobileAds.Api
         public string AdUnitId { get; }
         public bool IsShowing { get; private set; }
         public int ShowCount { get; private set; }
+        public int LoadCount { get; private set; }
 
         public InterstitialAd(string adUnitId) { AdUnitId = adUnitId; All.Add(this); }
 
         public void LoadAd(AdRequest request)
         {
+            LoadCount++;
             Engine.After(1, () =>
             {
                 if (FailLoads) OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No fill" });

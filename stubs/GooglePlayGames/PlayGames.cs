@@ -45,7 +45,10 @@ namespace GooglePlayGames
         public static PlayGamesClientConfiguration Configuration { get; private set; }
 
         readonly PlayGamesLocalUser m_user;
-        PlayGamesPlatform() { m_user = new PlayGamesLocalUser(this); }
+        PlayGamesPlatform() { m_user = new PlayGamesLocalUser(this); SavedGame = new BasicApi.SavedGame.SavedGameClient(m_user); }
+
+        // Cloud save of the signed-in player.
+        public BasicApi.SavedGame.SavedGameClient SavedGame { get; }
 
         public static void InitializeInstance(PlayGamesClientConfiguration configuration) { Configuration = configuration; }
 

@@ -28,6 +28,9 @@ namespace StoreBilling
 		static bool sReady;
 		static bool sPaid;
 
+		// every purchase asked for since the last Connect, in order (product ids)
+		public static readonly List<string> Purchases = new List<string>();
+
 		public static bool IsReady { get { return sReady; } }
 
 		/// Registers the products; a new connection replaces the old catalogue. Ready after the next Poll.
@@ -35,6 +38,7 @@ namespace StoreBilling
 		{
 			sCatalog.Clear();
 			sEvents.Clear();
+			Purchases.Clear();
 			sReady = false;
 			foreach (string id in productIds)
 			{
@@ -59,6 +63,7 @@ namespace StoreBilling
 		/// Starts a purchase; its answer comes from Poll. Unpaid unless a test switched it to paid.
 		public static void Purchase(string productId)
 		{
+			Purchases.Add(productId);
 			bool paid = sPaid && GetProduct(productId) != null;
 			sEvents.Enqueue(new BillingEvent { Type = paid ? BillingEventType.Purchased : BillingEventType.PurchaseFailed, ProductId = productId });
 		}
