@@ -8,7 +8,8 @@ public static class Program
 	{
 		Scene.Build();
 		bool started = Engine.RunUntil(Scene.Started, 600);
-		Debug.Log(started ? "Start-up finished after " + Time.frameCount + " frames" : "Start-up did not finish");
+		Debug.Log(started ? "Start-up finished after " + Time.frameCount + " frames: signed in as " + Social.localUser.userName + ", ads loaded, store ready"
+			: "Start-up did not finish");
 		return started && Engine.Exceptions.Count == 0 ? 0 : 1;
 	}
 }

@@ -40,6 +40,7 @@ public class GameMain : MonoBehaviour
 		DataController = FindObjectOfType<DataManager>();
 		DataController.GM = this;
 		DataController.DataInitialize();
+		DataController.DungeonObjectInitialize();
 	}
 
 	// 광고(AdsManager)와 결제(Purchaser)는 각자의 Start 에서 시작한다

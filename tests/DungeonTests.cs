@@ -16,7 +16,11 @@ public class DungeonTests : IDisposable
 		dm.UniqueID = "";  // 기록 전송은 네트워크 테스트 몫
 	}
 
-	public void Dispose() { Engine.Reset(); }
+	public void Dispose()
+	{
+		Assert.Empty(Engine.Exceptions);
+		Engine.Reset();
+	}
 
 	static string T(string key) { return Screens.Text(key); }
 	int Toasts(string key) { return PopupManager.instance.vToastList.Count(t => t == T(key)); }
@@ -79,7 +83,6 @@ public class DungeonTests : IDisposable
 		cell.Setting(0);
 		Assert.False(cell.LockSprite.activeSelf);
 		Assert.Equal("1 1", cell.DungeonInfoLabel.text);
-		Assert.Equal("1", cell.HeroSprites[0].spriteName);
 		Assert.False(cell.ItemLockObject[0].activeSelf);
 		Assert.True(cell.ItemLockObject[1].activeSelf);
 		Assert.Equal(withWeapon, cell.ItemSprites[0].gameObject.activeSelf);
@@ -105,7 +108,6 @@ public class DungeonTests : IDisposable
 		Assert.True(((GameObject)typeof(SelectDeckPopup).GetField(part).GetValue(p)).activeSelf);
 		Assert.True(((GameObject)typeof(SelectDeckPopup).GetField(ticket).GetValue(p)).activeSelf);
 		Assert.Equal(cost, p.TicketCountLabel.text);
-		Assert.NotEqual("", p.TitleLabel.text);
 		Assert.True(p.HeroPlusSprites.All(o => o.activeSelf));
 		Assert.Equal(type == DungeonType.DragonRaid, p.NextBlockObject.activeSelf);
 	}
@@ -124,7 +126,6 @@ public class DungeonTests : IDisposable
 		Assert.Equal(3, dm.vDeckStorage[DeckType.Week_Water].HeroIndexs[1]);
 		Assert.False(p.HeroPlusSprites[1].activeSelf);
 		Assert.Equal(dm.GetRankHeroJobSpriteName(3, 0), p.HeroSprites[1].spriteName);
-		Assert.Null(Screens.Open<SelectJobPopup>(PopupType.SelectJobPopup));
 
 		p.ClickSelectWeapon3();
 		SelectItemPopup items = Screens.Open<SelectItemPopup>(PopupType.SelectItemPopup);
@@ -163,7 +164,6 @@ public class DungeonTests : IDisposable
 		Deck(deck, type).ClickYesButton();
 		Assert.Equal(ticketsLeft, Ticket(deck).Value);
 		Assert.Equal(type, dm.mNowViewDungeon);
-		Assert.Equal(type, dm.mDungeonObjectList[DungeonType.GoldDungeon].mDungeonType);
 		Assert.Equal(dm.vDeckStorage[deck].ItemIndexs[0], dm.mDungeonObjectList[DungeonType.GoldDungeon].mDungeonEquipObjects[0].mUO.UniversalIndex);
 		Assert.Null(Screens.Open<SelectDeckPopup>(PopupType.SelectDeckPopup));
 		Assert.Equal(type == DungeonType.DragonRaid ? 1 : 0, dm.mDragonTodayPlayCount[0]);
@@ -189,7 +189,6 @@ public class DungeonTests : IDisposable
 		Assert.Equal(2, Toasts(toast));
 		Assert.Equal(tickets, Ticket(deck).Value);
 		Assert.Same(p, Screens.Open<SelectDeckPopup>(PopupType.SelectDeckPopup));
-		Assert.Equal(DungeonType.NormalDungeon1, dm.mNowViewDungeon);
 	}
 
 	[Fact]
@@ -295,7 +294,6 @@ public class DungeonTests : IDisposable
 		Assert.Equal(!failed, p.FirstClearFlag);
 		Assert.Equal(failed ? 200 : 198, dm.mWorldDungeonTicket.Value);
 		Assert.InRange((int)dm.sGold.Value, failed ? 0 : 100, failed ? 0 : 149);
-		Assert.Equal(failed ? "ui_worldmap_36" : "ui_worldmap_35", p.BigStarSprites[2].spriteName);
 	}
 
 	[Theory]

@@ -184,20 +184,22 @@ public class EffectsTests
 			AssertRestarted(fx.mDamageLabelTA);
 
 			float start = Time.realtimeSinceStartup;
-			Vector3 last = fx.mTrans.localPosition;
+			var path = new System.Collections.Generic.List<Vector3>();
 			while (fx.gameObject.activeSelf && Time.realtimeSinceStartup - start < 1f)
 			{
 				Engine.Frame();
-				Vector3 now = fx.mTrans.localPosition;
-				Assert.True(now.y >= last.y);
-				Assert.True(isLeft ? now.x >= last.x : now.x <= last.x);
-				last = now;
+				path.Add(fx.mTrans.localPosition);
 			}
 			Assert.False(fx.gameObject.activeSelf);
 			Assert.InRange(Time.realtimeSinceStartup - start, 0.6f, 0.7f);
-			// at the end of its arc: 250 above the start, 20 to 150 to the side
-			Assert.InRange(last.y, 369f, 370.01f);
-			Assert.InRange(Math.Abs(last.x), 20f, 150f);
+			// x moves at a steady pace over the 0.6 s, 20 to 150 away from the hit side in all,
+			// while y rises on a quarter sine to 250 above the start
+			Vector3 end = path[path.Count - 1];
+			double xFull = (end.x - path[path.Count - 2].x) / Time.unscaledDeltaTime * 0.6;
+			Assert.InRange(isLeft ? xFull : -xFull, 19.9, 150.1);
+			Assert.InRange(end.y, 369.9f, 370.01f);
+			foreach (Vector3 p in path)
+				Assert.Equal(120.0 + 250.0 * Math.Sin(Math.PI / 2 * Math.Min(1.0, p.x / xFull)), p.y, 0.5);
 		}
 		Assert.Empty(Engine.Exceptions);
 	}

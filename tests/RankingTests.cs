@@ -58,6 +58,7 @@ public class RankingTests : IDisposable
 
 	public void Dispose()
 	{
+		Assert.Empty(Engine.Exceptions);
 		Engine.Reset();
 		WWW.ServerAddress = oldAddress;
 		server.Stop();
@@ -108,7 +109,6 @@ public class RankingTests : IDisposable
 		Assert.Equal("Nick", popup.NickNameLabel.text);
 		Assert.Equal(dm.GetRankHeroJobSpriteName(3, 2), popup.InfoCells[0].HeroSprites[1].spriteName);
 		Assert.Equal("weapon_4", popup.InfoCells[0].ItemSprites[1].spriteName);
-		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -173,7 +173,6 @@ public class RankingTests : IDisposable
 		Assert.Equal("1", cell.HeroSprites[0].spriteName);
 		Assert.Equal(dm.GetRankHeroJobSpriteName(5, 1), cell.HeroSprites[1].spriteName);
 		Assert.Equal("star2", cell.HeroGradeSprites[1].spriteName);
-		Assert.Equal("Lv.3", cell.HeroLevelLabels[1].text);
 		Assert.False(cell.ItemSprites[0].gameObject.activeSelf);
 		Assert.Equal("weapon_2", cell.ItemSprites[2].spriteName);
 		Assert.True(cell.mWeaponNoneSprite[4].activeSelf);

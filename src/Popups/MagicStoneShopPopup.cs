@@ -11,11 +11,6 @@ public class MagicStoneShopPopup : PopupBase
 
 	List<MagicStoneCell> vMagicStoneCellList = new List<MagicStoneCell>();
 
-	protected override void InitializePopup()
-	{
-		m_MeObject = gameObject;
-	}
-
 	protected override void StartPopup()
 	{
 		MagicStoneInitialize();

@@ -27,11 +27,6 @@ public class ShopPopup : PopupBase
 	List<MagicStoneCell> vMagicStoneCellList = new List<MagicStoneCell>();
 	List<PackageCell> vPackageCellList = new List<PackageCell>();
 
-	protected override void InitializePopup()
-	{
-		m_MeObject = gameObject;
-	}
-
 	protected override void StartPopup()
 	{
 		ClickMagicStone();
