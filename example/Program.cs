@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 // The engine's part: load the scene, then run frames until the start-up has answered.

@@ -399,13 +399,15 @@ public partial class DataManager
 		RefreshGoldUI();
 	}
 
-	// 재화 표시: GameMain 에 골드/마석 라벨이 없어 다시 그릴 것이 없다
+	// 재화 표시
 	public void RefreshGoldUI()
 	{
+		GM.GoldLabel.ForceText(string.Format(Common.numberFormat, sGold.Value));
 	}
 
 	public void RefreshMagicStoneUI()
 	{
+		GM.MagicStoneLabel.ForceText(string.Format(Common.numberFormat, sCash.Value));
 	}
 
 	/// 터치를 막거나 푼다. loading 이면 막는 동안 로딩 표시도 켠다

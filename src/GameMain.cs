@@ -21,6 +21,8 @@ public class GameMain : MonoBehaviour
 	public GameObject DailyGetHammerObject;
 	public GameObject TodayRewardButtonObject;
 	public HDLabel WorldTicketLabel;
+	public HDLabel GoldLabel;		// 골드 표시
+	public HDLabel MagicStoneLabel;	// 마석 표시
 
 	public UIWidget MenuWidget;
 	public UIWidget MenuArrowWidget;

@@ -447,7 +447,7 @@ public class SelectDeckPopup : HDPopup.PopupBase
     /// </summary>
     private string GetHeroJobSpriteName(int index)
     {
-        if (DM.vHeroJobList.Count < index)
+        if (DM.vHeroJobList.Count <= index)
         {
             index = 0;
             DM.vDeckStorage[DM.mDeckType].HeroIndexs[0] = 0;
@@ -511,7 +511,7 @@ public class SelectDeckPopup : HDPopup.PopupBase
         if (mClickFlag)
             return;
 
-        mClickFlag = true;
+        JoinDungeon();
     }
 
     private void DeleteMethod()

@@ -842,6 +842,8 @@ public class SpecialDungeonResultPopup : PopupBase {
         }
         if (!CheckFlag) {
             PopupManager.instance.CreateToast(HDTextLanguage.TextManager.instance.GetText("SpecialDungeonEmptyWeaponText"), false);
+            DM.mDungeonAutoNextFlag = DM.mDungeonAutoStartFlag = false;
+            JoinFlag = mClickFlag = false;
             return;
         }
         switch (DM.mDeckType) {

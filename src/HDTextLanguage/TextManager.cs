@@ -51,9 +51,10 @@ namespace HDTextLanguage
 			return mTexts.TryGetValue(key, out text) ? text : key;
 		}
 
-		// 라벨에 지금 언어의 글꼴을 입힌다. NGUI 스탠드인의 UILabel 에는 글꼴 칸이 없어 입힐 것이 없다.
+		// 라벨에 지금 언어의 글꼴(글자 표의 "FontName")을 입힌다.
 		public void SetFont(UILabel label)
 		{
+			label.fontName = GetText("FontName");
 		}
 	}
 }

@@ -21,6 +21,7 @@ public class UISprite : UIWidget
 public class UILabel : UIWidget
 {
     public string text { get; set; } = "";
+    public string fontName { get; set; }
 }
 
 public class UIButton : MonoBehaviour
