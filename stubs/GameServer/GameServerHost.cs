@@ -120,6 +120,7 @@ namespace GameServer
 					try { answer = Route(req, path, body, raw); }
 					catch (Exception e) when (e is JsonException || e is FormatException || e is InvalidOperationException || e is KeyNotFoundException || e is ArgumentException)
 					{
+						Console.Error.WriteLine("game server: bad request to " + path + ": " + e.Message);
 						answer = "{\"result\":-1}";
 						status = 400;
 					}
@@ -199,7 +200,14 @@ namespace GameServer
 					return Result(-1);
 				if (usedCoupons.Add(uuid + "|" + code) == false)
 					return Result(-2);
-				return "{\"result\":0,\"rewards\":[{\"type\":" + JsonMapper.ToJson(coupons[code].Key) + ",\"count\":" + coupons[code].Value + "}]}";
+				JsonData reward = new JsonData();
+				reward["type"] = coupons[code].Key;
+				reward["count"] = coupons[code].Value;
+				JsonData answer = new JsonData();
+				answer["result"] = 0;
+				answer["rewards"] = new JsonData();
+				answer["rewards"].Add(reward);
+				return answer.ToJson();
 			}
 			if (path.EndsWith("/gotcha/confirm/") || path.EndsWith("/gotcha/confirm"))
 			{
@@ -249,15 +257,23 @@ namespace GameServer
 			if (path.EndsWith("/rankingnormal"))
 			{
 				// 등록된 던전 기록을 층수 순으로
-				StringBuilder sb = new StringBuilder("{\"result\":0,\"worldranking\":[");
-				int n = 0;
+				JsonData list = new JsonData();
+				list.SetJsonType(JsonType.Array);
 				foreach (RankRecord r in rankings.OrderByDescending(x => x.Floor).Take(100))
 				{
-					sb.Append(n++ == 0 ? "" : ",").Append("{\"rank\":").Append(n).Append(",\"uuid\":").Append(JsonMapper.ToJson(r.Uuid))
-						.Append(",\"nickname\":").Append(JsonMapper.ToJson(r.NickName)).Append(",\"dungeon\":").Append(r.Dungeon)
-						.Append(",\"floor\":").Append(r.Floor).Append(",\"partylevel\":").Append(r.PartyLevel).Append("}");
+					JsonData row = new JsonData();
+					row["rank"] = list.Count + 1;
+					row["uuid"] = r.Uuid;
+					row["nickname"] = r.NickName;
+					row["dungeon"] = r.Dungeon;
+					row["floor"] = r.Floor;
+					row["partylevel"] = r.PartyLevel;
+					list.Add(row);
 				}
-				return sb.Append("]}").ToString();
+				JsonData answer = new JsonData();
+				answer["result"] = 0;
+				answer["worldranking"] = list;
+				return answer.ToJson();
 			}
 			return null;
 		}
