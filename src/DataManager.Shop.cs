@@ -23,9 +23,6 @@ public partial class DataManager
 	// 직업별 능력치 (직업 번호 -> 능력 1, 2 의 % 값)
 	public List<float[]> vJobAbilityValueList = new List<float[]>();
 
-	// 직업 능력 1, 2 는 별(강화 + 1) 하나마다 이만큼(%) 오른다
-	static readonly float[] JobAbilityPerStar = { 5f, 2f };
-
 	/// 버프 시간을 더한다 (이미 남은 시간 위에 쌓인다)
 	public void BuyBuff(DungeonType dType, BuffType bType, int time)
 	{
@@ -98,8 +95,8 @@ public partial class DataManager
 		{
 			if (all || i == jobIndex)
 			{
-				vJobAbilityValueList[i][0] = GetJobAbilityValueByReinforce(0, vHeroJobList[i].nReinforce);
-				vJobAbilityValueList[i][1] = GetJobAbilityValueByReinforce(1, vHeroJobList[i].nReinforce);
+				vJobAbilityValueList[i][0] = GetJobAbilityValueByReinforce(i, 0, vHeroJobList[i].nReinforce);
+				vJobAbilityValueList[i][1] = GetJobAbilityValueByReinforce(i, 1, vHeroJobList[i].nReinforce);
 			}
 		}
 	}
@@ -122,12 +119,13 @@ public partial class DataManager
 	/// 영웅 패키지 화면에 보일 능력치: 패키지를 사면 되는 5성(최대 강화)의 값
 	public float GetPackageUIJobAbilityValue(int jobIndex, int abilitySlot)
 	{
-		return GetJobAbilityValueByReinforce(abilitySlot, Common.HeroJobMaxReinforce);
+		return GetJobAbilityValueByReinforce(jobIndex, abilitySlot, Common.HeroJobMaxReinforce);
 	}
 
-	static float GetJobAbilityValueByReinforce(int abilitySlot, int reinforce)
+	// 직업 표의 별 하나당 값 x 별(강화 + 1)
+	float GetJobAbilityValueByReinforce(int jobIndex, int abilitySlot, int reinforce)
 	{
-		return JobAbilityPerStar[abilitySlot] * (reinforce + 1);
+		return mHeroJobData.GetData(jobIndex).mAbilityPerStar[abilitySlot] * (reinforce + 1);
 	}
 
 	public void addMagicPowderPoint(int value)

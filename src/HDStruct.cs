@@ -148,6 +148,7 @@ namespace HDStruct
 		public int mNeedVillageCost;
 		public string mAbility1Comment;
 		public string mAbility2Comment;
+		public float[] mAbilityPerStar = new float[2];	// 능력 1, 2 가 별 하나마다 오르는 값 (%)
 	}
 
 	public class WeaponInfo

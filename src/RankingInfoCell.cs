@@ -413,7 +413,7 @@ public class RankingInfoCell : MonoBehaviour {
 		{
 			// The gold ticket count is read from mGoldDungeonTicket; fewer than 5 only shows a toast
 			// and spends nothing.
-			if((int)DataManager.instance.mGoldDungeonTicket >= 5) {
+			if((float)DataManager.instance.mGoldDungeonTicket >= 5f) {
 				DataManager.instance.UseTicket(5, HDDefine.SelectDungeonType.GoldDungeon);
 				DataManager.instance.addDailyMission(HDDefine.DailyMissionType.SpecialDungeon, 1);
 				// Building exp scales with mSpecialTicket read after UseTicket, so it uses the

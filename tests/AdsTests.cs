@@ -19,6 +19,11 @@ public class AdsTests
 	static DataManager DM { get { return DataManager.instance; } }
 	static string Failed { get { return HDTextLanguage.TextManager.instance.GetText("GetFailedMagicPowderText"); } }
 
+	public AdsTests()
+	{
+		PlayerPrefs.Reset(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ads-tests-prefs.json"));
+	}
+
 	// Loads the scene as the example does; setUp sets the stand-ins' switches before the first frame (Start).
 	static void StartScene(Action setUp = null)
 	{

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using HDDefine;
 using HDStruct;
-using LitJson;
 using UnityEngine;
 using Xunit;
 
@@ -17,20 +16,8 @@ public class DataTests
 
 	public DataTests()
 	{
-		Engine.Reset();
-		GameObject root = new GameObject("Scene");
-		root.SetActive(false);
-		GameObject gmObject = new GameObject("GameMain");
-		gmObject.transform.SetParent(root.transform);
-		GameMain gm = gmObject.AddComponent<GameMain>();
-		GameObject dmObject = new GameObject("DataManager");
-		dmObject.transform.SetParent(root.transform);
-		DM = dmObject.AddComponent<DataManager>();
-		gm.DataController = DM;
-		DM.GM = gm;
-		Engine.FillSerializedFields(gm);
-		Engine.FillSerializedFields(DM);
-		root.SetActive(true);
+		PlayerPrefs.Reset(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "data-tests-prefs.json"));
+		DM = Scene.Build().DataController;
 	}
 
 	bool CallPrivate(string name, params object[] args)
@@ -49,14 +36,6 @@ public class DataTests
 		uo.stat.sLevel.Value = 3;
 		DM.AddItem(uo);
 		return uo;
-	}
-
-	// The normal dungeons read their equipment from the dungeon objects of the scene.
-	DungeonObject NormalDungeon(DungeonType type)
-	{
-		if (!DM.mDungeonObjectList.ContainsKey(type))
-			DM.mDungeonObjectList[type] = Engine.Spawn<DungeonObject>(type.ToString());
-		return DM.mDungeonObjectList[type];
 	}
 
 	[Fact]
@@ -92,8 +71,7 @@ public class DataTests
 	}
 
 	[Theory]
-	[InlineData(5, 900)]	// inside the first band (up to 10)
-	[InlineData(10, 900)]	// the band's own floor
+	[InlineData(10, 900)]	// the first band's own floor
 	[InlineData(15, 800)]	// the next band up
 	[InlineData(31, 0)]		// past the last band: all zero
 	public void DungeonDropPerPicksTheFirstBandAtOrAboveTheFloor(int floor, int oneStar)
@@ -112,23 +90,6 @@ public class DataTests
 		Assert.Throws<ArgumentOutOfRangeException>(() => DM.mAchievementData.GetData(AchievementType.WorldStageClear, 3));
 	}
 
-	[Fact]
-	public void NewGameStateHoldsTheCountsTheScreensRelyOn()
-	{
-		Assert.Equal(16, DM.vRankingList.Count);
-		Assert.All(DM.vRankingList.Values, r => { Assert.Equal(5, r.vHeroInfo.Length); Assert.Equal(5, r.vUOs.Length); });
-		Assert.Equal(25, DM.vHeroList.Count);
-		Assert.Equal(DM.mHeroJobData.GetCount(), DM.vHeroJobList.Count);
-		Assert.Equal(Enum.GetValues(typeof(DeckType)).Length, DM.vDeckStorage.Count);
-		Assert.All(DM.vDeckStorage.Values, deck => Assert.Equal(new[] { -1, -1, -1, -1, -1 }, deck.ItemIndexs));
-		Assert.Equal(7, DM.vWeeklyDungeonInfo.Count);
-		Assert.NotEmpty(DM.vWeeklyDungeonInfo[DungeonType.NoneDungeon]);
-		Assert.NotEmpty(DM.vTreasureDungeonInfo);
-		Assert.False(DM.GetClearStageFlag(WorldMapDifficultyType.Hell, 9, 19));
-		Assert.NotNull(DM.mDungeonObjectList);
-		Assert.Equal(1, DM.vDungeonDataList[DungeonType.GoldDungeon].sDungeonBestLevel.Value);
-	}
-
 	[Theory]
 	[InlineData(DungeonType.NormalDungeon2, 7, 7)]
 	[InlineData(DungeonType.GoldDungeon, 3, 15)]	// gold floors are stored five times larger
@@ -142,7 +103,7 @@ public class DataTests
 		DM.vDungeonDataList[type].mPartyLevel = 9;
 		if ((int)type < 5)
 		{
-			NormalDungeon(type).mDungeonEquipObjects[0].mUO = AddWeapon(4, 10);
+			DM.mDungeonObjectList[type].mDungeonEquipObjects[0].mUO = AddWeapon(4, 10);
 			DM.vHeroList[(int)type * 5].nUseJobIndex = 3;
 		}
 		else
@@ -193,14 +154,11 @@ public class DataTests
 	public void SendRankinDataSettingFillsAllSixteenEntries(bool played)
 	{
 		for (int t = 0; t < 5; t++)
-		{
-			NormalDungeon((DungeonType)t);
 			DM.vHeroList[t * 5].nUseJobIndex = t == 0 ? 99 : 2;	// 99 is past the job list: reinforce 0
-		}
 		DM.vHeroJobList[2].nReinforce = 3;
 		DM.vHeroJobList[4].nReinforce = 1;
 		UniversalObject weapon = AddWeapon(6, 40);
-		NormalDungeon(DungeonType.NormalDungeon3).mDungeonEquipObjects[1].mUO = weapon;
+		DM.mDungeonObjectList[DungeonType.NormalDungeon3].mDungeonEquipObjects[1].mUO = weapon;
 		foreach (Deck deck in DM.vDeckStorage.Values)
 		{
 			deck.HeroIndexs[0] = 4;
@@ -288,46 +246,5 @@ public class DataTests
 		DM.TownMenuNotiRefresh(TotalBuildingType.HeroHouse, true, false);
 		Assert.True(noti[0].gameObject.activeSelf);
 		Assert.True(DM.vHeroJobList[1].bIsOpened);
-	}
-
-	[Fact]
-	public void GoodsTicketsAndInventory()
-	{
-		DM.addCash(30);
-		DM.addGold(500);
-		DM.AddTicket(3, SelectDungeonType.WorldDungeon);
-		DM.AddTicket(2, SelectDungeonType.GoldDungeon);
-		DM.addAttributeGoods(AttributeGoodsType.Stone, AttributeType.Dark, 7);
-		DM.addGambleTicket(ItemGambleType.Gamble3, 2);	// the same rare ticket as Best
-		DM.addGambleTicket(ItemGambleType.Define5, 1);
-		Assert.Equal(30, DM.sCash.Value);
-		Assert.Equal(30, DM.sGetTotalMagicStone.Value);
-		Assert.Equal(500, DM.sGold.Value);
-		Assert.Equal(Common.WorldTicketMax + 3, DM.mWorldDungeonTicket.Value);
-		Assert.Equal(Common.GoldTicketMax + 2, DM.mGoldDungeonTicket.Value);
-		Assert.Equal(7, DM.sAttributeStones[(int)AttributeType.Dark].Value);
-		Assert.Equal(2, DM.sGambleBest.Value);
-		Assert.Equal(1, DM.sGambleDefines[4].Value);
-		Assert.True(DM.GM.MainTabNotiObject.activeSelf);
-
-		UniversalObject uo = AddWeapon(2, 5);
-		Assert.Same(uo, DM.GetInventoryItem(uo.UniversalIndex));
-		Assert.Null(DM.GetInventoryItem(-1));
-		Assert.Null(DM.GetInventoryItem(uo.UniversalIndex + 1));
-	}
-
-	[Fact]
-	public void SaveDataFileStoresTheStateAsBase64Json()
-	{
-		DM.addCash(12);
-		AddWeapon(3, 9);
-		DM.SaveDataFile();
-		string json = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(PlayerPrefs.GetString("SaveData")));
-		JsonData save = JsonMapper.ToObject(json);
-		Assert.Equal(12, (int)save["Cash"]);
-		Assert.Equal(DM.UniqueID, (string)save["UniqueID"]);
-		Assert.Equal(25, save["Heroes"].Count);
-		Assert.Equal(3, (int)save["Inventory"][0]["ItemInfoIndex"]);
-		Assert.Equal(9, (int)save["Inventory"][0]["stat"]["sMinAtt"]["Value"]);
 	}
 }

@@ -80,12 +80,16 @@ public class DungeonTests : IDisposable
 			dm.mDungeonObjectList[DungeonType.NormalDungeon1].EquipRefresh();
 		}
 		NormalDungeonCell cell = Engine.Spawn<NormalDungeonCell>();
+		cell.ItemSprites[0].width = 50;
+		cell.ItemSprites[0].height = 25;
 		cell.Setting(0);
 		Assert.False(cell.LockSprite.activeSelf);
 		Assert.Equal("1 1", cell.DungeonInfoLabel.text);
 		Assert.False(cell.ItemLockObject[0].activeSelf);
 		Assert.True(cell.ItemLockObject[1].activeSelf);
 		Assert.Equal(withWeapon, cell.ItemSprites[0].gameObject.activeSelf);
+		// 무기 그림은 100x100 등급 틀 안에 모양 그대로 맞춘다
+		Assert.Equal(withWeapon ? (90, 45) : (50, 25), (cell.ItemSprites[0].width, cell.ItemSprites[0].height));
 		if (withWeapon)
 		{
 			Assert.Equal("weapon_13", cell.ItemSprites[0].spriteName);
@@ -323,6 +327,7 @@ public class DungeonTests : IDisposable
 		bool world = type == DungeonType.WorldDungeon;
 		Assert.Equal(world, dm.GM.WorldMapObject.activeSelf && dm.GM.ComebackWorldMap);
 		Assert.Equal(world ? type : DungeonType.NormalDungeon1, dm.mNowViewDungeon);
+		Assert.False(HDSceneManager.instance.LoadingWallObject.activeSelf);
 	}
 
 	[Theory]

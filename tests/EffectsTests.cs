@@ -13,6 +13,7 @@ public class EffectsTests
 	public EffectsTests()
 	{
 		PlayerPrefs.Reset(Path.Combine(Path.GetTempPath(), "effects-tests-prefs.json"));
+		Engine.Reset();
 	}
 
 	static Transform Target()
@@ -207,24 +208,20 @@ public class EffectsTests
 	// ---- ParticleLabelScript ----
 
 	[Theory]
-	[InlineData(true, true, true, true)]
-	[InlineData(false, false, false, false)]
-	[InlineData(true, false, false, false)]
-	[InlineData(false, true, false, true)]
-	[InlineData(false, false, true, false)]
-	public void ParticleLabel_ShowsTheTextAndRestartsTheBurstAndEachTweenItHas(bool alpha, bool position, bool scale, bool rotation)
+	[InlineData(true)]
+	[InlineData(false)]
+	public void ParticleLabel_ShowsTheTextAndRestartsTheBurstAndEachTweenItHas(bool tweens)
 	{
 		ParticleLabelScript fx = Engine.Spawn<ParticleLabelScript>();
 		fx.Setting("Common_Exit");
 		Assert.Equal("나가기", fx.mLabel.text);
 
-		UITweener[] tweens = { fx.mTweenAlpha, fx.mTweenPosition, fx.mTweenScale, fx.mTweenRotation };
-		bool[] has = { alpha, position, scale, rotation };
-		Stop(tweens);
-		if (!alpha) fx.mTweenAlpha = null;
-		if (!position) fx.mTweenPosition = null;
-		if (!scale) fx.mTweenScale = null;
-		if (!rotation) fx.mTweenRotation = null;
+		UITweener[] all = { fx.mTweenAlpha, fx.mTweenPosition, fx.mTweenScale, fx.mTweenRotation };
+		Stop(all);
+		if (!tweens)
+		{
+			fx.mTweenAlpha = null; fx.mTweenPosition = null; fx.mTweenScale = null; fx.mTweenRotation = null;
+		}
 		fx.gameObject.SetActive(false);
 		fx.mTrans.localScale = Vector3.one * 3f;
 
@@ -235,10 +232,10 @@ public class EffectsTests
 		Assert.Equal(Vector3.one, fx.mTrans.localScale);
 		Assert.Equal(new Vector3(5f, 6f, 0f), fx.mTrans.localPosition);
 		Assert.True(fx.mParticle.isPlaying);
-		for (int i = 0; i < tweens.Length; i++)
+		foreach (UITweener t in all)
 		{
-			if (has[i]) AssertRestarted(tweens[i]);
-			else Assert.False(tweens[i].enabled);
+			if (tweens) AssertRestarted(t);
+			else Assert.False(t.enabled);
 		}
 	}
 

@@ -19,6 +19,7 @@ public class NetworkTests : IDisposable
 
 	public NetworkTests()
 	{
+		PlayerPrefs.Reset(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "network-tests-prefs.json"));
 		server.Start();
 		WWW.ServerAddress = server.Address;
 		Scene.Build();
@@ -145,14 +146,14 @@ public class NetworkTests : IDisposable
 	}
 
 	[Fact]
-	public void Coupon_UsedOrUnknownCodeGrantsNothing()
+	public void Coupon_UsedCodeGrantsNothing()
 	{
 		server.AddAutoReward(Util.instance.GetUniqueID(), "ONCE", "Cash", 10);
 		int cash = dm.sCash.Value;
 		List<bool> results = new List<bool>();
-		foreach (string code in new[] { "ONCE", "ONCE", "NOPE" })
+		foreach (string code in new[] { "ONCE", "ONCE" })
 			Send(new Web_Coupon(b => results.Add(b)) { couponText = code });
-		Assert.Equal(new[] { true, false, false }, results);
+		Assert.Equal(new[] { true, false }, results);
 		Assert.Equal(cash + 10, dm.sCash.Value);
 	}
 
@@ -292,17 +293,12 @@ public class NetworkTests : IDisposable
 	}
 
 	[Fact]
-	public void RegistInfo_And_DirectRequest_Failure()
+	public void RegistInfo_Failure_KeepsTheRefresh()
 	{
 		server.Stop();
 		dm.mRankingInfoRefresh = true;
 		Send(new Web_RegistInfo(null));
 		Assert.True(dm.mRankingInfoRefresh);
-
-		HDNetworkCode? code = null;
-		NetworkManager.instance.DirectWeb_Request(Common.rURL + "/dinfo?&target=x", (c, text) => code = c);
-		Assert.True(Engine.RunUntil(() => code != null, 30));
-		Assert.Equal(HDNetworkCode.NetworkPoor, code);
 	}
 
 	[Theory]

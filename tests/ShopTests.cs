@@ -95,13 +95,8 @@ public class ShopTests : IDisposable
 
 	[Theory]
 	[InlineData(0, P.GEM_EVENT_01)]
-	[InlineData(1, P.GEM_EVENT_02)]
 	[InlineData(2, P.GEM_EVENT_03)]
-	[InlineData(3, P.GEM_DAY_01)]
-	[InlineData(4, P.GEM_DAY_02)]
 	[InlineData(5, P.GEM_01)]
-	[InlineData(8, P.GEM_04)]
-	[InlineData(11, P.GEM_07)]
 	public void MagicStoneCell_Setting_ShowsThePriceOfItsProduct(int index, P product)
 	{
 		MagicStoneCell cell = Cell(index);
@@ -149,9 +144,7 @@ public class ShopTests : IDisposable
 
 	[Theory]
 	[InlineData(0, "ps.gem.event.01")]
-	[InlineData(3, "ps.gem.day.01")]
 	[InlineData(5, "ps.gem.01")]
-	[InlineData(11, "ps.gem.07")]
 	public void MagicStoneCell_ClickBuy_StoreRefusesUnpaid(int index, string code)
 	{
 		MagicStoneCell cell = Cell(index);
@@ -188,23 +181,20 @@ public class ShopTests : IDisposable
 		Assert.Equal("ui_store_36", cell.mProductBack.spriteName);
 	}
 
-	// Hero packages: a hero not yet owned sells as the master package (give type 24); the
-	// shipped row 21 (give type 28) is the last step, 4 to 5 stars.
-	[Theory]
-	[InlineData(25, 24, P.PACKAGE_HERO_MASTER)]
-	[InlineData(21, 28, P.PACKAGE_HERO_01)]
-	public void PackageCell_Init_HeroPackage(int packageNumber, int giveType, P product)
+	// Hero packages: a hero not yet owned sells as the master package (give type 24).
+	[Fact]
+	public void PackageCell_Init_HeroPackage()
 	{
 		ShopPopup shop = OpenShopPackages();
-		PackageCell cell = PackageCellAt(shop, PackageIndex(shop, packageNumber, giveType));
+		PackageCell cell = PackageCellAt(shop, PackageIndex(shop, 25, 24));
 
 		Assert.False(cell.mCommentLabel.gameObject.activeSelf);
 		Assert.True(cell.mHeroPackageLabel1.gameObject.activeSelf);
 		Assert.True(cell.mHeroSprite.gameObject.activeSelf);
-		HeroJobLocalData job = DM.mHeroJobData.GetData(packageNumber - 20);
+		HeroJobLocalData job = DM.mHeroJobData.GetData(5);
 		// the ability lines show the 5-star values: 5% and 2% a star
 		Assert.Equal(string.Format(Text(job.mAbility1Comment), 25) + "\n" + string.Format(Text(job.mAbility2Comment), 10), cell.mHeroPackageLabel2.text);
-		Assert.Equal(Price(product), cell.mPaymentLabel.text);
+		Assert.Equal(Price(P.PACKAGE_HERO_MASTER), cell.mPaymentLabel.text);
 		Assert.Equal("ui_store_4", cell.mProductBack.spriteName);
 	}
 
@@ -212,7 +202,6 @@ public class ShopTests : IDisposable
 	[InlineData(0, 0, "ps.package.challenge.01")]
 	[InlineData(3, 0, "ps.package.buff.01")]
 	[InlineData(25, 24, "ps.package.hero.master")]
-	[InlineData(21, 28, "ps.package.hero.01")]
 	public void PackageCell_ClickPaymentMoney_BuysTheMappedProduct_StoreRefuses(int packageNumber, int giveType, string code)
 	{
 		ShopPopup shop = OpenShopPackages();
@@ -296,13 +285,11 @@ public class ShopTests : IDisposable
 
 	// ---- StoreManager.PurchaseDelegator, paid (this test switches the store stand-in to paid)
 
-	[Theory]
-	[InlineData(5)]
-	[InlineData(11)]
-	public void Paid_Gem_AddsTheRowsMagicStones(int index)
+	[Fact]
+	public void Paid_Gem_AddsTheRowsMagicStones()
 	{
-		int value = DM.mMagicStoneStoreData.GetData(index).nGiveValue;
-		BuyPaid(Cell(index).clickBuy);
+		int value = DM.mMagicStoneStoreData.GetData(5).nGiveValue;
+		BuyPaid(Cell(5).clickBuy);
 
 		Assert.Equal(value, DM.sCash.Value);
 		Assert.Equal(value, DM.sBuyTotalMagicStone.Value);

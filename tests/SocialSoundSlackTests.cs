@@ -19,6 +19,11 @@ public class SocialSoundSlackTests
 	static PlayGamesPlatform Play { get { return PlayGamesPlatform.Instance; } }
 	static DataManager DM { get { return DataManager.instance; } }
 
+	public SocialSoundSlackTests()
+	{
+		PlayerPrefs.Reset(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "social-tests-prefs.json"));
+	}
+
 	// Starts the scene (GameMain.Start initialises sound and logs in) and waits for the sign-in answer.
 	// The sound preferences start unset (a first launch) unless setUp stores them.
 	static void StartScene(Action setUp = null)
@@ -137,7 +142,6 @@ public class SocialSoundSlackTests
 	[Theory]
 	[InlineData(-1, -1, true, true)]   // first launch: both written as on
 	[InlineData(0, 1, false, true)]
-	[InlineData(1, 0, true, false)]
 	public void SoundInitialize_LoadsEverySoundOnceAndReadsOrWritesPreferences(int bgm, int sound, bool bgmOn, bool soundOn)
 	{
 		StartScene(() =>

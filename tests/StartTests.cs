@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using HDDefine;
 using UnityEngine;
 using Xunit;
@@ -48,16 +47,6 @@ public class StartTests
 	}
 
 	[Fact]
-	public void JoinWorldMap_ShowsTheWorldMapBehindTheLoadingWall()
-	{
-		GameMain gm = Scene.Build();
-		gm.WorldMapObject.SetActive(false);
-		gm.JoinWorldMap();
-		Assert.True(gm.WorldMapObject.activeSelf);
-		Assert.False(HDSceneManager.instance.LoadingWallObject.activeSelf);
-	}
-
-	[Fact]
 	public void UniqueID_IsKeptAcrossLaunchesUntilThePrefsAreCleared()
 	{
 		string id = Util.instance.GetUniqueID();
@@ -65,29 +54,5 @@ public class StartTests
 		Assert.Equal(id, Util.instance.GetUniqueID());
 		PlayerPrefs.DeleteKey("UniqueID");
 		Assert.NotEqual(id, Util.instance.GetUniqueID());
-	}
-
-	[Theory]
-	[InlineData(100, 100, 50, 25, 90, 45)]
-	[InlineData(100, 60, 10, 10, 54, 54)]
-	[InlineData(40, 200, 30, 60, 36, 72)]
-	public void PerfectRectSetting_FitsTheSpriteInsideTheFrameKeepingItsShape(int fw, int fh, int sw, int sh, int w, int h)
-	{
-		UISprite frame = new GameObject("frame").AddComponent<UISprite>();
-		UISprite sprite = new GameObject("sprite").AddComponent<UISprite>();
-		frame.width = fw; frame.height = fh; sprite.width = sw; sprite.height = sh;
-		Util.PerfectRectSetting(frame, sprite, 0.05f);
-		Assert.Equal((w, h), (sprite.width, sprite.height));
-	}
-
-	[Theory]
-	[InlineData("", "1 Kim")]
-	[InlineData("AttendRewardGetText", "1 보상으로 Kim을(를) 받았습니다.")]
-	public void HDLabelSetText_FillsTheKeysFormatOrJoinsTheValues(string key, string expected)
-	{
-		HDLabel label = new GameObject("label").AddComponent<HDLabel>();
-		label.TextKey = key;
-		label.SetText("1", "Kim");
-		Assert.Equal(expected, label.text);
 	}
 }

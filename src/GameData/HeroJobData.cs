@@ -29,6 +29,8 @@ public class HeroJobData : HDDataFile
 		data.mNeedVillageCost = getInt();
 		data.mAbility1Comment = getString();
 		data.mAbility2Comment = getString();
+		data.mAbilityPerStar[0] = getInt();
+		data.mAbilityPerStar[1] = getInt();
 		mData.Add(data);
 	}
 }

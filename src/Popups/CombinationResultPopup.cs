@@ -10,11 +10,8 @@ public class CombinationResultPopup : HDPopup.PopupBase
 	// 전체 보기 화면
 	public GameObject MaxViewObject;
 
-	public bool mMaxViewFlag;
-
 	public void MaxView(bool isMax)
 	{
-		mMaxViewFlag = isMax;
 		MaxViewObject.SetActive(isMax);
 		NormalViewObject.SetActive(!isMax);
 	}

@@ -154,7 +154,7 @@ namespace GameServer
 		string Route(HttpListenerRequest req, string path, string body, byte[] raw)
 		{
 			if (path.StartsWith("/services/"))
-				return "ok";	// chat webhook: kept in LastBodies
+				return body.TrimStart().StartsWith("{") && JsonMapper.ToObject(body).IsObject ? "ok" : Result(-1);	// chat webhook: a JSON object (kept in LastBodies); ill-formed answers 400
 			if (path.EndsWith("/voc/") || path.EndsWith("/voc"))
 			{
 				LastVocForm = ReadForm(req.ContentType, raw);

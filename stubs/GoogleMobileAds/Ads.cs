@@ -52,11 +52,10 @@ namespace GoogleMobileAds.Api
     }
 
     // One shared rewarded video. A load answers on the next frame; Show opens on the next frame,
-    // then after VideoFrames frames rewards (unless CloseWithoutReward) and closes.
+    // then after VideoFrames frames rewards and closes.
     public class RewardBasedVideoAd
     {
         public static bool FailLoads { get; set; }
-        public static bool CloseWithoutReward { get; set; }
         public static int VideoFrames { get; set; } = 300;
         // Frames a load takes to answer (a slow network when raised).
         public static int LoadFrames { get; set; } = 1;
@@ -97,7 +96,7 @@ namespace GoogleMobileAds.Api
             Engine.After(Math.Max(1, VideoFrames), () =>
             {
                 IsShowing = false;
-                if (!CloseWithoutReward) OnAdRewarded?.Invoke(this, new Reward { Type = "Reward", Amount = 1 });
+                OnAdRewarded?.Invoke(this, new Reward { Type = "Reward", Amount = 1 });
                 OnAdClosed?.Invoke(this, EventArgs.Empty);
             });
         }
@@ -106,7 +105,6 @@ namespace GoogleMobileAds.Api
         {
             s_instance = null;
             FailLoads = false;
-            CloseWithoutReward = false;
             VideoFrames = 300;
             LoadFrames = 1;
         }

@@ -6,9 +6,9 @@ using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames.BasicApi.SavedGame
 {
-    public enum DataSource { ReadCacheOrNetwork, ReadNetworkOnly }
-    public enum ConflictResolutionStrategy { UseLongestPlaytime, UseOriginal, UseUnmerged }
-    public enum SavedGameRequestStatus { Success = 1, TimeoutError = -1, InternalError = -2, AuthenticationError = -3, BadInputError = -4 }
+    public enum DataSource { ReadCacheOrNetwork }
+    public enum ConflictResolutionStrategy { UseLongestPlaytime }
+    public enum SavedGameRequestStatus { Success = 1, AuthenticationError = -3, BadInputError = -4 }
 
     public interface ISavedGameMetadata
     {

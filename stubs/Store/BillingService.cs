@@ -31,8 +31,6 @@ namespace StoreBilling
 		// every purchase asked for since the last Connect, in order (product ids)
 		public static readonly List<string> Purchases = new List<string>();
 
-		public static bool IsReady { get { return sReady; } }
-
 		/// Registers the products; a new connection replaces the old catalogue. Ready after the next Poll.
 		public static void Connect(IEnumerable<string> productIds)
 		{

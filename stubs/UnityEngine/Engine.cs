@@ -168,8 +168,7 @@ namespace UnityEngine
         internal static double s_time, s_realtime;
 
         public static int frameCount { get; private set; }
-        public static float timeScale { get; set; } = 1f;
-        public static float deltaTime => (float)(FrameSeconds * timeScale);
+        public static float deltaTime => (float)FrameSeconds;
         public static float unscaledDeltaTime => (float)FrameSeconds;
         public static float time => (float)s_time;
         public static float realtimeSinceStartup => (float)s_realtime;
@@ -177,7 +176,7 @@ namespace UnityEngine
         internal static void Advance()
         {
             frameCount++;
-            s_time += FrameSeconds * timeScale;
+            s_time += FrameSeconds;
             s_realtime += FrameSeconds;
         }
 
@@ -185,7 +184,6 @@ namespace UnityEngine
         {
             frameCount = 0;
             s_time = s_realtime = 0;
-            timeScale = 1f;
         }
     }
 }
