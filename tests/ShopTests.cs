@@ -222,6 +222,17 @@ public class ShopTests : IDisposable
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	// A paid hero package opens its job (package number = job + 20) and leaves the pending hero list.
+	[Fact]
+	public void Paid_HeroPackage_OpensTheJobAndClearsThePendingEntry()
+	{
+		ShopPopup shop = OpenShopPackages();
+		BuyPaid(PackageCellAt(shop, PackageIndex(shop, 25, 24)).ClickPaymentMoney);
+
+		Assert.True(DM.vHeroJobList[5].bIsOpened);
+		Assert.Empty(DM.vPackageHeroBuyBackupList);
+	}
+
 	// The rune package checks the rune inventory first: with no room no purchase starts and the
 	// touch block is released at once.
 	[Theory]

@@ -621,7 +621,7 @@ namespace HDStore
 
                     for (int i =0; i < DM.vPackageHeroBuyBackupList.Count; i++)
                     {
-                        if(DM.vPackageHeroBuyBackupList[i] == value)
+                        if(DM.vPackageHeroBuyBackupList[i] == value + 20) // 영웅 패키지 번호 = 직업 번호 + 20
                         {
                             DM.vPackageHeroBuyBackupList.Remove(DM.vPackageHeroBuyBackupList[i]);
                             break;
@@ -650,7 +650,7 @@ namespace HDStore
 
                     for (int i = 0; i < DM.vPackageHeroBuyBackupList.Count; i++)
                     {
-                        if (DM.vPackageHeroBuyBackupList[i] == value)
+                        if (DM.vPackageHeroBuyBackupList[i] == value + 20)
                         {
                             DM.vPackageHeroBuyBackupList.Remove(DM.vPackageHeroBuyBackupList[i]);
                             break;
@@ -679,7 +679,7 @@ namespace HDStore
 
                     for (int i = 0; i < DM.vPackageHeroBuyBackupList.Count; i++)
                     {
-                        if (DM.vPackageHeroBuyBackupList[i] == value)
+                        if (DM.vPackageHeroBuyBackupList[i] == value + 20)
                         {
                             DM.vPackageHeroBuyBackupList.Remove(DM.vPackageHeroBuyBackupList[i]);
                             break;
@@ -705,7 +705,7 @@ namespace HDStore
 
                     for (int i = 0; i < DM.vPackageHeroBuyBackupList.Count; i++)
                     {
-                        if (DM.vPackageHeroBuyBackupList[i] == value)
+                        if (DM.vPackageHeroBuyBackupList[i] == value + 20)
                         {
                             DM.vPackageHeroBuyBackupList.Remove(DM.vPackageHeroBuyBackupList[i]);
                             break;
@@ -734,7 +734,7 @@ namespace HDStore
 
                     for (int i = 0; i < DM.vPackageHeroBuyBackupList.Count; i++)
                     {
-                        if (DM.vPackageHeroBuyBackupList[i] == value)
+                        if (DM.vPackageHeroBuyBackupList[i] == value + 20)
                         {
                             DM.vPackageHeroBuyBackupList.Remove(DM.vPackageHeroBuyBackupList[i]);
                             break;
