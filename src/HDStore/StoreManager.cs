@@ -25,7 +25,7 @@ namespace HDStore
         public MagicStoneStoreData mMagicStoneStoreData;
 
 
-        private Dictionary<int, List<PackageStoreData>> vPackageDataList; 
+        public Dictionary<int, List<PackageStoreData>> vPackageDataList; 
 
         public static StoreManager instance
         {
@@ -757,7 +757,7 @@ namespace HDStore
 
         }
 
-        private void PackageInit()
+        public void PackageInit()
         {
             if (vPackageDataList == null)
             {
