@@ -93,16 +93,7 @@ public class DungeonEquipObject : MonoBehaviour
 		AttributeSprite.gameObject.SetActive(uo != null);
 		if (uo == null)
 			return;
-		switch (DataManager.instance.mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mAttributeType)
-		{
-		case AttributeType.Fire: AttributeSprite.spriteName = "ui_main_25"; break;
-		case AttributeType.Water: AttributeSprite.spriteName = "ui_main_27"; break;
-		case AttributeType.Thunder: AttributeSprite.spriteName = "ui_main_28"; break;
-		case AttributeType.Earth: AttributeSprite.spriteName = "ui_main_26"; break;
-		case AttributeType.Light: AttributeSprite.spriteName = "ui_main_36"; break;
-		case AttributeType.Dark: AttributeSprite.spriteName = "ui_main_29"; break;
-		case AttributeType.Neutral: AttributeSprite.spriteName = "ui_main_47"; break;
-		}
+		AttributeSprite.spriteName = RankingInfoCell.GetAttributeName(DataManager.instance.mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mAttributeType);
 	}
 }
 

@@ -30,16 +30,7 @@ public class InventoryObject : MonoBehaviour
 		StarSprite.gameObject.SetActive(true);
 		StarSprite.spriteName = (mUO.stat.mLegendFlag ? "ui_legend_star" : "star") + mUO.stat.sGrade.Value;
 		AttributeSprite.gameObject.SetActive(true);
-		switch (mUO.stat.mAttributeType)
-		{
-		case HDDefine.AttributeType.Fire: AttributeSprite.spriteName = "ui_main_25"; break;
-		case HDDefine.AttributeType.Water: AttributeSprite.spriteName = "ui_main_27"; break;
-		case HDDefine.AttributeType.Thunder: AttributeSprite.spriteName = "ui_main_28"; break;
-		case HDDefine.AttributeType.Earth: AttributeSprite.spriteName = "ui_main_26"; break;
-		case HDDefine.AttributeType.Light: AttributeSprite.spriteName = "ui_main_36"; break;
-		case HDDefine.AttributeType.Dark: AttributeSprite.spriteName = "ui_main_29"; break;
-		case HDDefine.AttributeType.Neutral: AttributeSprite.spriteName = "ui_main_47"; break;
-		}
+		AttributeSprite.spriteName = RankingInfoCell.GetAttributeName(mUO.stat.mAttributeType);
 		LevelLabel.gameObject.SetActive(true);
 		LevelLabel.text = mUO.stat.sLevel.Value >= 30 ? "Max" : "Lv." + mUO.stat.sLevel.Value;
 		ReinforcementLabel.gameObject.SetActive(mUO.stat.sReinforcement.Value > 0);

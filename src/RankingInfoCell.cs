@@ -315,7 +315,7 @@ public class RankingInfoCell : MonoBehaviour {
 	/// <summary>
 	/// Attribute types not listed return an empty sprite name.
 	/// </summary>
-	string GetAttributeName(HDDefine.AttributeType aType) {
+	public static string GetAttributeName(HDDefine.AttributeType aType) {
 		switch(aType) {
 		case HDDefine.AttributeType.Fire: return "ui_main_25";
 		case HDDefine.AttributeType.Water: return "ui_main_27";

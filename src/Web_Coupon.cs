@@ -103,11 +103,9 @@ public class Web_Coupon : NetworkBase
                 {
                     case HDDefine.RewardType.Cash:
                         DataManager.instance.addCash(nCount);
-                        DataManager.instance.RefreshMagicStoneUI();
                         break;
                     case HDDefine.RewardType.Gold:
                         DataManager.instance.addGold(nCount);
-                        DataManager.instance.RefreshGoldUI();
                         break;
                     case HDDefine.RewardType.Define5Ticket:
                         DataManager.instance.addGambleTicket(HDDefine.ItemGambleType.Define5, nCount);
