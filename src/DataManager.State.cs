@@ -7,7 +7,7 @@ using LitJson;
 
 /// <summary>
 /// DataManager 의 게임 상태: 표, 재화, 티켓, 영웅, 덱, 던전 기록과 그것을 바꾸는 add/refresh 함수.
-/// DataInitialize 가 표를 읽고 새 게임 값으로 채운다 (GameMain.Awake 에서 부른다).
+/// DataInitialize 가 표를 읽고 새 게임 값으로 채운 뒤, 저장이 있으면 그것을 읽어 덮는다 (GameMain.Awake 에서 부른다).
 /// </summary>
 public partial class DataManager
 {
@@ -157,13 +157,15 @@ public partial class DataManager
 		mPackageStoreData = new PackageStoreTable(); mPackageStoreData.Load();
 
 		NewGameState();
+		if (PlayerPrefs.HasKey("SaveData"))
+			LoadDataFile();
 	}
 
 	void NewGameState()
 	{
 		DateTime yesterday = HDTime.Time.AddDays(-1);
 
-		UniqueID = Guid.NewGuid().ToString("N");
+		UniqueID = Util.instance.GetUniqueID();
 		IsAbusingUser = false;
 		mNickName = "";
 		mCountryCode = "KR";
@@ -506,6 +508,78 @@ public partial class DataManager
 		string json = save.ToJson();
 		PlayerPrefs.SetString("SaveData", Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(json)));
 		PlayerPrefs.Save();
+	}
+
+	/// <summary>
+	/// SaveDataFile 의 반대: PlayerPrefs "SaveData" 에 쓴 값만 읽어 새 게임 상태 위에 덮는다.
+	/// </summary>
+	void LoadDataFile()
+	{
+		JsonData save = JsonMapper.ToObject(System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(PlayerPrefs.GetString("SaveData"))));
+		UniqueID = (string)save["UniqueID"];
+		mNickName = (string)save["NickName"];
+		sGold = (long)save["Gold"];
+		sCash = (int)save["Cash"];
+		sGetTotalMagicStone = (int)save["GetTotalMagicStone"];
+		sUseTotalMagicStone = (int)save["UseTotalMagicStone"];
+		sBuyTotalMagicStone = (int)save["BuyTotalMagicStone"];
+		sMagicPowderPoint = (int)save["MagicPowderPoint"];
+		sRebirthPoint = (int)save["RebirthPoint"];
+		sVillagePoint = (int)save["VillagePoint"];
+		ReadIntArray(save["AttributeStones"], sAttributeStones);
+		sGambleNormal = (int)save["GambleNormal"];
+		sGambleBest = (int)save["GambleBest"];
+		ReadIntArray(save["GambleDefines"], sGambleDefines);
+		sAutoRepairTicket = (int)save["AutoRepairTicket"];
+		SecValueInt32[] tickets = new SecValueInt32[4];
+		ReadIntArray(save["Tickets"], tickets);
+		mSpecialTicket = tickets[0];
+		mGoldDungeonTicket = tickets[1];
+		mTreasureDungeonTicket = tickets[2];
+		mWorldDungeonTicket = tickets[3];
+		mAttend7RewardGetCount = (int)save["Attend7RewardGetCount"];
+		mAttend7RewardLastGotDate = DateTime.Parse((string)save["Attend7RewardLastGotDate"], null, System.Globalization.DateTimeStyles.RoundtripKind);
+		mUniqueItemIndex = (int)save["UniqueItemIndex"];
+
+		vHeroList = JsonMapper.ToObject<List<HeroInfo>>(save["Heroes"].ToJson());
+		vHeroJobList = JsonMapper.ToObject<List<HeroJobInfo>>(save["Jobs"].ToJson());
+		foreach (string key in save["Decks"].Keys)
+			vDeckStorage[(DeckType)Enum.Parse(typeof(DeckType), key)] = JsonMapper.ToObject<Deck>(save["Decks"][key].ToJson());
+		vInventoryList = new List<UniversalObject>();
+		foreach (JsonData item in save["Inventory"])
+		{
+			UniversalObject uo = new UniversalObject();
+			uo.UniversalIndex = (int)item["UniversalIndex"];
+			uo.ItemInfoIndex = (int)item["ItemInfoIndex"];
+			WeaponInfo info = mWeaponData.GetWeaponInfo(uo.ItemInfoIndex);
+			uo.SpriteName = info.mSpriteName;
+			uo.UniversalName = info.mName;
+			uo.stat = JsonMapper.ToObject<UniversalStat>(item["stat"].ToJson());
+			JsonData skills = item["skills"];
+			for (int i = 0; i < skills.Count; i += 3)
+			{
+				SkillItem skill = new SkillItem();
+				skill.nSkillIndex = (int)skills[i];
+				skill.mAbility = (float)(double)skills[i + 1];
+				skill.mLevel = (int)skills[i + 2];
+				// 스킬 정보는 표에서 다시 찾는다 (0 번 칸은 사용 종류 0, 나머지는 1)
+				if (skill.nSkillIndex != -1)
+					skill.mSkillInfo = mSkillData.GetData((Grade)uo.stat.sGrade.Value - 1, uo.stat.sTier.Value, (SkillUseType)(i == 0 ? 0 : 1), skill.nSkillIndex);
+				uo.vSkill.Add(skill);
+			}
+			uo.InitAbility();
+			vInventoryList.Add(uo);
+		}
+		foreach (string key in save["Dungeons"].Keys)
+			vDungeonDataList[(DungeonType)Enum.Parse(typeof(DungeonType), key)] = JsonMapper.ToObject<DungeonData>(save["Dungeons"][key].ToJson());
+		foreach (string key in save["RankingFloors"].Keys)
+			vRankingList[(DungeonType)Enum.Parse(typeof(DungeonType), key)].nFloor = (int)save["RankingFloors"][key];
+	}
+
+	static void ReadIntArray(JsonData data, SecValueInt32[] values)
+	{
+		for (int i = 0; i < data.Count; i++)
+			values[i] = (int)data[i];
 	}
 
 	static JsonData NewArray()

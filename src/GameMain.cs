@@ -54,6 +54,8 @@ public class GameMain : MonoBehaviour
 		SocialManager.instance.Initialize();
 		SocialManager.instance.Login();
 		MainTabNotiCheck();
+		DataController.RefreshGoldUI();
+		DataController.RefreshMagicStoneUI();
 	}
 
 	// 뽑기권(일반, 레어, 등급 확정권)이 하나라도 남아 있으면 메인 탭 알림을 켠다
