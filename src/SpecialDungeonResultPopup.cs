@@ -842,8 +842,12 @@ public class SpecialDungeonResultPopup : PopupBase {
         }
         if (!CheckFlag) {
             PopupManager.instance.CreateToast(HDTextLanguage.TextManager.instance.GetText("SpecialDungeonEmptyWeaponText"), false);
+            AutoTimeBackground.SetActive(false);
+            AutoTimeCountLabel.ForceText("5");
             DM.mDungeonAutoNextFlag = DM.mDungeonAutoStartFlag = false;
+            AutoNextTP.enabled = AutoStartTR.enabled = false;
             JoinFlag = mClickFlag = false;
+            EnterLabel.ForceText(HDTextLanguage.TextManager.instance.GetText("Common_Exit"));
             return;
         }
         switch (DM.mDeckType) {

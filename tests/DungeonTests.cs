@@ -147,6 +147,13 @@ public class DungeonTests : IDisposable
 	}
 
 	[Fact]
+	public void SelectDeck_DragonRaid_HpUpSkillReadsHpUp()
+	{
+		dm.mTodayDragonSkillType[0] = DragonSkillType.HpUp;
+		Assert.Equal("체력 증가", Deck(DeckType.DragonRaid, DungeonType.DragonRaid).DragonRaidSkillLabel.text);
+	}
+
+	[Fact]
 	public void SelectDeck_HeroIndexAtTheJobCount_FallsBackToTheEmptySlot()
 	{
 		dm.vDeckStorage[DeckType.Gold].HeroIndexs[0] = dm.vHeroJobList.Count;
@@ -300,6 +307,14 @@ public class DungeonTests : IDisposable
 		Assert.InRange((int)dm.sGold.Value, failed ? 0 : 100, failed ? 0 : 149);
 	}
 
+	[Fact]
+	public void Result_World_FirstClearOnALaterWorldGrantsTheLevelItShows()
+	{
+		dm.mWorldMapNowWorldIndex = 4;
+		SpecialDungeonResultPopup p = Result(DungeonType.WorldDungeon, false);
+		Assert.Equal(string.Format(T("WorldRewardRuneText2"), dm.vRuneInventory[0].nRuneReinforce + 1), p.WorldRuneLabel.text);
+	}
+
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
@@ -396,6 +411,17 @@ public class DungeonTests : IDisposable
 		Assert.Same(p, Screens.Open<SpecialDungeonResultPopup>(PopupType.SpecialDungeonResultPopup));
 		Engine.RunFrames(3);  // 카운트다운도 다시 부르지 않는다
 		Assert.Equal(2, Toasts(toast));
+	}
+
+	[Fact]
+	public void Result_JoinDungeon_NoWeaponCountdownEndsOnExitWithTheTimerHidden()
+	{
+		dm.mDungeonAutoStartFlag = true;
+		SpecialDungeonResultPopup p = Result(DungeonType.GoldDungeon, false);
+		dm.vDeckStorage[DeckType.Gold].ItemIndexs[0] = -1;
+		Assert.True(Engine.RunUntil(() => Toasts("SpecialDungeonEmptyWeaponText") == 1, Common.AutoPlayWaitTime * 30 + 15));
+		Assert.Equal(T("Common_Exit"), p.EnterLabel.text);
+		Assert.False(p.AutoTimeBackground.activeSelf);
 	}
 
 	[Fact]
