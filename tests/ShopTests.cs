@@ -201,6 +201,7 @@ public class ShopTests : IDisposable
 	[Theory]
 	[InlineData(0, 0, "ps.package.challenge.01")]
 	[InlineData(3, 0, "ps.package.buff.01")]
+	[InlineData(17, 0, "ps.package.newbie.01")]
 	[InlineData(25, 24, "ps.package.hero.master")]
 	public void PackageCell_ClickPaymentMoney_BuysTheMappedProduct_StoreRefuses(int packageNumber, int giveType, string code)
 	{
@@ -449,6 +450,21 @@ public class ShopTests : IDisposable
 		DM.PackageConditionCheck();
 		DM.PackageConditionCheck();
 		Assert.Equal(500, DM.sCash.Value);
+	}
+
+	// A new game lists packages 0-20 once each, in number order and each at its own price (the hero
+	// packages follow); the ticket package gives each of its rows' dungeon tickets.
+	[Fact]
+	public void Paid_TicketPackage_FromTheNewGameList_GrantsItsRows()
+	{
+		ShopPopup shop = OpenShopPackages();
+		Assert.Equal(Enumerable.Range(0, 21), shop.vPackageDataList.Values.Select(p => p[0].nPackageNumber).Where(n => n <= 20));
+		Assert.Equal(21, Enumerable.Range(0, 21).Select(i => PackageCellAt(shop, i).mPaymentLabel.text).Distinct().Count());
+		int[] before = { DM.mGoldDungeonTicket.Value, DM.mSpecialTicket.Value, DM.mTreasureDungeonTicket.Value, DM.mWorldDungeonTicket.Value };
+		BuyPaid(PackageCellAt(shop, 16).ClickPaymentMoney);
+
+		Assert.Equal(before.Select(t => t + 5), new[] { DM.mGoldDungeonTicket.Value, DM.mSpecialTicket.Value, DM.mTreasureDungeonTicket.Value, DM.mWorldDungeonTicket.Value });
+		Assert.True(DM.vPackageBuyInfo[16]);
 	}
 
 	[Fact]
