@@ -251,6 +251,15 @@ public partial class DataManager
 		PlayerPrefs.Save();
 	}
 
+	/// SynchronizationRuneItem 의 반대: 저장소(PlayerPrefs "RuneData")의 룬으로 인벤토리를 채운다
+	void LoadRuneItem()
+	{
+		JsonData runes = JsonMapper.ToObject(PlayerPrefs.GetString("RuneData"));
+		vRuneInventory = new List<RuneItem>();
+		for (int i = 0; i < runes.Count; i += 2)
+			vRuneInventory.Add(new RuneItem() { eRuneType = (RuneType)(int)runes[i], nRuneReinforce = (int)runes[i + 1] });
+	}
+
 	public string GetRuneSpriteName(RuneType type, int reinforce)
 	{
 		return string.Format("ui_rune_{0}_{1}", (int)type + 1, reinforce + 1);

@@ -159,6 +159,8 @@ public partial class DataManager
 		NewGameState();
 		if (PlayerPrefs.HasKey("SaveData"))
 			LoadDataFile();
+		if (PlayerPrefs.HasKey("RuneData"))
+			LoadRuneItem();
 	}
 
 	void NewGameState()
@@ -504,6 +506,41 @@ public partial class DataManager
 		foreach (KeyValuePair<DungeonType, RankingData> rank in vRankingList)
 			ranking[rank.Key.ToString()] = rank.Value.nFloor.Value;
 		save["RankingFloors"] = ranking;
+		JsonData packages = new JsonData();
+		foreach (KeyValuePair<int, bool> package in vPackageBuyInfo)
+			packages[package.Key.ToString()] = package.Value;
+		save["PackageBuyInfo"] = packages;
+		JsonData magicStoneBuyCounts = NewArray();
+		foreach (int count in vMagicStoneBuyCountList)
+			magicStoneBuyCounts.Add(count);
+		save["MagicStoneBuyCountList"] = magicStoneBuyCounts;
+		save["MagicStoneDaily30"] = sMagicStoneDaily30.Value;
+		save["MagicStoneDaily150"] = sMagicStoneDaily150.Value;
+		save["LastDateMagicStoneDaily30"] = mLastDateMagicStoneDaily30.ToString("o");
+		save["LastDateMagicStoneDaily150"] = mLastDateMagicStoneDaily150.ToString("o");
+		save["DailyHammer4"] = sDailyHammer4.Value;
+		save["DailyHammer5"] = sDailyHammer5.Value;
+		save["DailyHammer6"] = sDailyHammer6.Value;
+		save["LastDatesDailyHammer4"] = mLastDatesDailyHammer4.ToString("o");
+		save["LastDatesDailyHammer5"] = mLastDatesDailyHammer5.ToString("o");
+		save["LastDatesDailyHammer6"] = mLastDatesDailyHammer6.ToString("o");
+		save["InfiniteAutoRepairFlag"] = InfiniteAutoRepairFlag;
+		save["ItemManageUseFlag"] = ItemManageUseFlag;
+		save["ItemManageRemainingLongTime"] = ItemManageRemainingLongTime.Value;
+		save["BestRuneGamble"] = sBestRuneGamble.Value;
+		save["ReinforceHammer3"] = sReinforceHammer3.Value;
+		save["ReinforceHammer4"] = sReinforceHammer4.Value;
+		save["ReinforceHammer5"] = sReinforceHammer5.Value;
+		save["ReinforceHammer6"] = sReinforceHammer6.Value;
+		JsonData buffs = NewArray();
+		foreach (KeyValuePair<DungeonType, Dictionary<BuffType, int>> dungeon in vBuffRemainTimeList)
+			foreach (KeyValuePair<BuffType, int> buff in dungeon.Value)
+			{
+				buffs.Add((int)dungeon.Key);
+				buffs.Add((int)buff.Key);
+				buffs.Add(buff.Value);
+			}
+		save["BuffRemainTimeList"] = buffs;
 
 		string json = save.ToJson();
 		PlayerPrefs.SetString("SaveData", Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(json)));
@@ -538,7 +575,7 @@ public partial class DataManager
 		mTreasureDungeonTicket = tickets[2];
 		mWorldDungeonTicket = tickets[3];
 		mAttend7RewardGetCount = (int)save["Attend7RewardGetCount"];
-		mAttend7RewardLastGotDate = DateTime.Parse((string)save["Attend7RewardLastGotDate"], null, System.Globalization.DateTimeStyles.RoundtripKind);
+		mAttend7RewardLastGotDate = ReadDate(save["Attend7RewardLastGotDate"]);
 		mUniqueItemIndex = (int)save["UniqueItemIndex"];
 
 		vHeroList = JsonMapper.ToObject<List<HeroInfo>>(save["Heroes"].ToJson());
@@ -574,6 +611,36 @@ public partial class DataManager
 			vDungeonDataList[(DungeonType)Enum.Parse(typeof(DungeonType), key)] = JsonMapper.ToObject<DungeonData>(save["Dungeons"][key].ToJson());
 		foreach (string key in save["RankingFloors"].Keys)
 			vRankingList[(DungeonType)Enum.Parse(typeof(DungeonType), key)].nFloor = (int)save["RankingFloors"][key];
+		foreach (string key in save["PackageBuyInfo"].Keys)
+			vPackageBuyInfo[int.Parse(key)] = (bool)save["PackageBuyInfo"][key];
+		for (int i = 0; i < save["MagicStoneBuyCountList"].Count; i++)
+			vMagicStoneBuyCountList[i] = (int)save["MagicStoneBuyCountList"][i];
+		sMagicStoneDaily30 = (int)save["MagicStoneDaily30"];
+		sMagicStoneDaily150 = (int)save["MagicStoneDaily150"];
+		mLastDateMagicStoneDaily30 = ReadDate(save["LastDateMagicStoneDaily30"]);
+		mLastDateMagicStoneDaily150 = ReadDate(save["LastDateMagicStoneDaily150"]);
+		sDailyHammer4 = (int)save["DailyHammer4"];
+		sDailyHammer5 = (int)save["DailyHammer5"];
+		sDailyHammer6 = (int)save["DailyHammer6"];
+		mLastDatesDailyHammer4 = ReadDate(save["LastDatesDailyHammer4"]);
+		mLastDatesDailyHammer5 = ReadDate(save["LastDatesDailyHammer5"]);
+		mLastDatesDailyHammer6 = ReadDate(save["LastDatesDailyHammer6"]);
+		InfiniteAutoRepairFlag = (bool)save["InfiniteAutoRepairFlag"];
+		ItemManageUseFlag = (bool)save["ItemManageUseFlag"];
+		ItemManageRemainingLongTime = (long)save["ItemManageRemainingLongTime"];
+		sBestRuneGamble = (int)save["BestRuneGamble"];
+		sReinforceHammer3 = (int)save["ReinforceHammer3"];
+		sReinforceHammer4 = (int)save["ReinforceHammer4"];
+		sReinforceHammer5 = (int)save["ReinforceHammer5"];
+		sReinforceHammer6 = (int)save["ReinforceHammer6"];
+		JsonData buffs = save["BuffRemainTimeList"];
+		for (int i = 0; i < buffs.Count; i += 3)
+			BuyBuff((DungeonType)(int)buffs[i], (BuffType)(int)buffs[i + 1], (int)buffs[i + 2]);
+	}
+
+	static DateTime ReadDate(JsonData data)
+	{
+		return DateTime.Parse((string)data, null, System.Globalization.DateTimeStyles.RoundtripKind);
 	}
 
 	static void ReadIntArray(JsonData data, SecValueInt32[] values)

@@ -200,7 +200,7 @@ public class ShopTests : IDisposable
 
 	[Theory]
 	[InlineData(0, 0, "ps.package.challenge.01")]
-	[InlineData(3, 0, "ps.package.buff.01")]
+	[InlineData(3, (int)PackageProductType.AttUpBuff, "ps.package.buff.01")]
 	[InlineData(17, 0, "ps.package.newbie.01")]
 	[InlineData(25, 24, "ps.package.hero.master")]
 	public void PackageCell_ClickPaymentMoney_BuysTheMappedProduct_StoreRefuses(int packageNumber, int giveType, string code)
@@ -484,5 +484,29 @@ public class ShopTests : IDisposable
 		Assert.Equal(50, DM.sCash.Value);
 		Assert.Equal(50, DM.sBuyTotalMagicStone.Value);
 		Assert.Equal(50, (int)Saved()["Cash"]);
+	}
+
+	// Issue 18: what the purchases gave comes back when the game starts again on the same prefs file.
+	[Fact]
+	public void Paid_Purchases_OutlastARelaunch()
+	{
+		ShopPopup shop = OpenShopPackages();
+		BuyPaid(PackageCellAt(shop, PackageIndex(shop, 0, 0)).ClickPaymentMoney);
+		BuyPaid(() => Purchaser.Instance.BuyProduct(P.GEM_DAY_01));
+		DM.mRuneInventoryPlusCount = 10;
+		BuyPaid(PackageCellAt(shop, PackageIndex(shop, 12, (int)PackageProductType.Rune10)).ClickPaymentMoney);
+		DateTime daily30 = DM.mLastDateMagicStoneDaily30;
+		string[] runes = DM.vRuneInventory.Select(r => r.eRuneType + "/" + r.nRuneReinforce.Value).ToArray();
+		Assert.Equal(10, runes.Length);
+
+		PlayerPrefs.Load();
+		Scene.Build();
+		Assert.True(Engine.RunUntil(Scene.Started, 600));
+		DataManager dm = DataManager.instance;
+		StoreManager.instance.PackageInit();
+		Assert.DoesNotContain(StoreManager.instance.vPackageDataList.Values, p => p[0].nPackageNumber == 0);
+		Assert.Equal(30, dm.sMagicStoneDaily30.Value);
+		Assert.Equal(daily30, dm.mLastDateMagicStoneDaily30);
+		Assert.Equal(runes, dm.vRuneInventory.Select(r => r.eRuneType + "/" + r.nRuneReinforce.Value));
 	}
 }
