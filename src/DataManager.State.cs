@@ -510,10 +510,7 @@ public partial class DataManager
 		foreach (KeyValuePair<int, bool> package in vPackageBuyInfo)
 			packages[package.Key.ToString()] = package.Value;
 		save["PackageBuyInfo"] = packages;
-		JsonData magicStoneBuyCounts = NewArray();
-		foreach (int count in vMagicStoneBuyCountList)
-			magicStoneBuyCounts.Add(count);
-		save["MagicStoneBuyCountList"] = magicStoneBuyCounts;
+		save["MagicStoneBuyCountList"] = JsonMapper.ToObject(JsonMapper.ToJson(vMagicStoneBuyCountList));
 		save["MagicStoneDaily30"] = sMagicStoneDaily30.Value;
 		save["MagicStoneDaily150"] = sMagicStoneDaily150.Value;
 		save["LastDateMagicStoneDaily30"] = mLastDateMagicStoneDaily30.ToString("o");
@@ -613,8 +610,7 @@ public partial class DataManager
 			vRankingList[(DungeonType)Enum.Parse(typeof(DungeonType), key)].nFloor = (int)save["RankingFloors"][key];
 		foreach (string key in save["PackageBuyInfo"].Keys)
 			vPackageBuyInfo[int.Parse(key)] = (bool)save["PackageBuyInfo"][key];
-		for (int i = 0; i < save["MagicStoneBuyCountList"].Count; i++)
-			vMagicStoneBuyCountList[i] = (int)save["MagicStoneBuyCountList"][i];
+		vMagicStoneBuyCountList = JsonMapper.ToObject<int[]>(save["MagicStoneBuyCountList"].ToJson());
 		sMagicStoneDaily30 = (int)save["MagicStoneDaily30"];
 		sMagicStoneDaily150 = (int)save["MagicStoneDaily150"];
 		mLastDateMagicStoneDaily30 = ReadDate(save["LastDateMagicStoneDaily30"]);
