@@ -116,7 +116,9 @@ public class AdsManager : MonoBehaviour {
 			{
 				case HDDefine.AdsResultType.Ready:
 					WaitLoading = false;
-					return m_currentPlayingAds.TryShow();
+					if(m_currentPlayingAds.TryShow())
+						return true;
+					break;
 				// A show cannot happen yet; WaitLoading makes LateUpdate show the ad once the
 				// source turns Ready, or give up after the timeout. Touch stays blocked meanwhile.
 				case HDDefine.AdsResultType.Loading:
@@ -133,7 +135,8 @@ public class AdsManager : MonoBehaviour {
 					m_currentPlayingAds = m_adsSources[AdsTypeInt];
 					if(m_currentPlayingAds.IsAvailable())
 					{
-						return m_currentPlayingAds.TryShow();
+						if(m_currentPlayingAds.TryShow())
+							return true;
 					}
 					else
 					{
@@ -141,6 +144,7 @@ public class AdsManager : MonoBehaviour {
 						{
 							WaitLoading = true;
 							WaitCooltime = 0;
+							return true;
 						}
 						else
 						{
@@ -319,12 +323,10 @@ public class AdsManager : MonoBehaviour {
                             }
                             break;
                         case HDDefine.AdsResultType.Success:
-                            // Here the callback is only invoked, and the state only reset, when a
-                            // callback was supplied; with a null callback the state stays Success.
-                            if (m_currentPlayingAds != null &&
-                                m_currentCallback != null)
+                            if (m_currentPlayingAds != null)
                             {
-                                m_currentCallback(true);
+                                if (m_currentCallback != null)
+                                    m_currentCallback(true);
                                 if (m_currentPlayingAds.IsAvailable())
                                     m_currentPlayingAds.mAdsState = HDDefine.AdsResultType.Ready;
                                 else
@@ -371,9 +373,9 @@ public class AdsManager : MonoBehaviour {
     public void HandleOnAdLoaded(object sender, System.EventArgs args)
     {
         MonoBehaviour.print("HandleAdLoaded event received");
-        // InterstitialFlag defers a show until the interstitial finishes loading; it is cleared
-        // first so the same load shows only once.
-        if(InterstitialFlag)
+        // InterstitialFlag defers a show until the current interstitial finishes loading; it is
+        // cleared first so the same load shows only once.
+        if(InterstitialFlag && sender == interstitial[interstitialType])
         {
             InterstitialFlag = false;
             interstitial[interstitialType].Show();
@@ -381,16 +383,19 @@ public class AdsManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// On a failed load the current slot is requested again, then rotation moves to the next key,
-    /// so the next show tries another slot.
+    /// On a failed load the failing slot is requested again; when it is the current slot, rotation
+    /// moves to the next key, so the next show tries another slot.
     /// </summary>
     public void HandleOnAdFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
         MonoBehaviour.print("HandleFailedToReceiveAd event received with message: " + args.Message);
         AdRequest request = new AdRequest.Builder().Build();
-        interstitial[interstitialType].LoadAd(request);
-        InterstitialFlag = false;
-        NextinterstitialType();
+        ((InterstitialAd)sender).LoadAd(request);
+        if (sender == interstitial[interstitialType])
+        {
+            InterstitialFlag = false;
+            NextinterstitialType();
+        }
     }
 
     public void HandleOnAdOpened(object sender, System.EventArgs args)

@@ -262,6 +262,13 @@ public class Web_Gamble10Regist : NetworkBase
                 callback(true);
             }
         }
+        else
+        {
+            if (callback != null)
+            {
+                callback(false);
+            }
+        }
     }
 
 }

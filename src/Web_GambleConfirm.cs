@@ -174,5 +174,12 @@ public class Web_GambleConfirm : NetworkBase
                 callback(true);
             }
         }
+        else
+        {
+            if (callback != null)
+            {
+                callback(false);
+            }
+        }
     }
 }

@@ -34,6 +34,11 @@ public class AdsTests
 		Assert.NotNull(Ads);
 	}
 
+	static void SetCurrent(AdsWrapper source)
+	{
+		typeof(AdsManager).GetField("m_currentPlayingAds", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Ads, source);
+	}
+
 	internal static string PopupText()
 	{
 		TextPopup popup = PopupManager.instance.GetPopup<TextPopup>(PopupType.TextPopup);
@@ -145,6 +150,52 @@ public class AdsTests
 		Assert.Equal(Unit2, Video.LastAdUnitId);
 	}
 
+	[Fact]
+	public void ShowAd_Failed_OtherSourceLoading_WaitsWithTouchBlocked()
+	{
+		StartScene(() => RewardBasedVideoAd.FailLoads = true);
+		Engine.RunFrames(3);
+		RewardBasedVideoAd.FailLoads = false;
+		RewardBasedVideoAd.LoadFrames = 30;
+		RewardBasedVideoAd.VideoFrames = 10;
+		Assert.False(Ads.ShowAd(r => { }));   // the first source reloads, the second (failed) cannot show
+
+		// the second source reloads, the first is still loading: the show waits for it
+		bool? result = null;
+		Assert.True(Ads.ShowAd(r => result = r));
+		Assert.True(DM.mTouchBlockFlag);
+		Assert.True(Engine.RunUntil(() => result != null, 60));
+		Assert.True(result.Value);
+	}
+
+	// Unity Ads' source is Ready at once after InitAds, while its placement still loads.
+	[Fact]
+	public void ShowAd_ReadySourceThatCannotShow_GivesTouchBack()
+	{
+		StartScene();
+		UnityAdsWrapper unity = new UnityAdsWrapper();
+		unity.InitAds("0.1");
+		SetCurrent(unity);
+		Assert.False(Ads.ShowAd());
+		Assert.False(DM.mTouchBlockFlag);
+	}
+
+	[Fact]
+	public void ShowAd_UnityAdsPlayWithoutCallback_LeavesTheSourceReadyForTheNext()
+	{
+		StartScene(() => { Advertisement.LoadFrames = 0; Advertisement.VideoFrames = 10; });
+		UnityAdsWrapper unity = new UnityAdsWrapper();
+		unity.InitAds("0.1");
+		Engine.RunFrames(1);
+		SetCurrent(unity);
+		Assert.True(Ads.ShowAd());
+		Assert.True(Engine.RunUntil(() => unity.mAdsState == AdsResultType.Ready, 20));
+
+		bool? result = null;
+		Assert.True(Ads.ShowAd(r => result = r));
+		Assert.True(Engine.RunUntil(() => result != null, 20));
+	}
+
 	[Theory]
 	[InlineData(300, true)]   // a 10-second video earns the powder
 	[InlineData(60, false)]   // ended within 5 seconds: refused
@@ -229,7 +280,7 @@ public class AdsTests
 	{
 		StartScene();
 		RecordingWrapper current = new RecordingWrapper { mAdsState = AdsResultType.Loading };
-		typeof(AdsManager).GetField("m_currentPlayingAds", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Ads, current);
+		SetCurrent(current);
 		Assert.False(Ads.IsLoaded());
 
 		Engine.ApplicationPause(true);

@@ -212,7 +212,7 @@ public class NetworkTests : IDisposable
 	[Theory]
 	[InlineData(true, false)]	// 서버가 거절 (uuid 없음)
 	[InlineData(false, false)]	// 서버 꺼짐
-	[InlineData(true, true)]	// 10연: 거절은 콜백 없음
+	[InlineData(true, true)]	// 10연
 	[InlineData(false, true)]
 	public void Gamble_RefusedOrUnreachable_AddsNothing(bool refused, bool ten)
 	{
@@ -230,13 +230,13 @@ public class NetworkTests : IDisposable
 			web = web10;
 		}
 		Send(web);
-		Assert.Equal(ten && refused ? (bool?)null : false, result);
+		Assert.Equal(false, result);
 		Assert.Equal(items, dm.vInventoryList.Count);
 	}
 
 	[Theory]
 	[InlineData(true)]
-	[InlineData(false)]	// 뽑지 않은 무기는 확정되지 않는다 (콜백 없음)
+	[InlineData(false)]	// 뽑지 않은 무기는 확정되지 않는다
 	public void GambleConfirm_ConfirmsOnlyADrawnWeapon(bool drawn)
 	{
 		UniversalObject uo = Weapon(900, 30);
@@ -245,7 +245,7 @@ public class NetworkTests : IDisposable
 		bool? result = null;
 		Send(new Web_GambleConfirm(uo, 900, ItemGambleType.Best, b => result = b));
 		Assert.Equal(900, (int)Sent("/prod/gotcha/confirm/")["gotcha"]["idx"]);
-		Assert.Equal(drawn ? (bool?)true : null, result);
+		Assert.Equal(drawn, result);
 	}
 
 	[Theory]
