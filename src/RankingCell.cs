@@ -119,7 +119,7 @@ public class RankingCell : MonoBehaviour {
     {
         DataManager.instance.TouchBlock(false, false);
 
-        if (netCode == HDNetworkCode.NetworkPoor || netCode == HDNetworkCode.NetworkPoor)
+        if (netCode != HDNetworkCode.Success)
         {
             PopupManager.instance.CreateToast("Network Error", false);
             return;

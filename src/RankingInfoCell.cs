@@ -92,6 +92,8 @@ public class RankingInfoCell : MonoBehaviour {
 				// Job index 0 falls back to a default portrait named from slot and dungeon type:
 				// slot 2 in type 1 gives sprite "7" (2 + 1*5).
 				if(mRankingData.vHeroInfo[i].nUseJobIndex == 0) {
+					HeroSprites[i].gameObject.SetActive(true);
+					HeroGradeSprites[i].gameObject.SetActive(true);
 					HeroSprites[i].spriteName = (((int)i + 1) + ((int)dType * 5)).ToString();
 					HeroGradeSprites[i].spriteName = "star1";
 					mHeroNoneSprite[i].SetActive(false);
@@ -416,12 +418,10 @@ public class RankingInfoCell : MonoBehaviour {
 			if((float)DataManager.instance.mGoldDungeonTicket >= 5f) {
 				DataManager.instance.UseTicket(5, HDDefine.SelectDungeonType.GoldDungeon);
 				DataManager.instance.addDailyMission(HDDefine.DailyMissionType.SpecialDungeon, 1);
-				// Building exp scales with mSpecialTicket read after UseTicket, so it uses the
-				// remaining count: 12 tickets, spend 5, exp = 7 * SpecialDungeonJoinExp, truncated
-				// to int.
+				// Building exp scales with the 5 tickets spent: 5 * SpecialDungeonJoinExp.
 				DataManager.instance.BuidingExpUp(
 					HDDefine.BuildingType.AttributeLab,
-					(int)((float)DataManager.instance.mSpecialTicket * Common.SpecialDungeonJoinExp));
+					5 * Common.SpecialDungeonJoinExp);
 				// Tickets and rewards are applied before the scene change starts.
 				DungeonObject mDO = DataManager.instance.JoinSpecialDungeon(type);
 				HDSceneManager.instance.loadingWallSetting(0);
@@ -439,7 +439,7 @@ public class RankingInfoCell : MonoBehaviour {
 				DataManager.instance.addDailyMission(HDDefine.DailyMissionType.SpecialDungeon, 1);
 				DataManager.instance.BuidingExpUp(
 					HDDefine.BuildingType.AttributeLab,
-					(int)((float)DataManager.instance.mSpecialTicket * Common.SpecialDungeonJoinExp));
+					5 * Common.SpecialDungeonJoinExp);
 				DungeonObject mDO = DataManager.instance.JoinSpecialDungeon(type);
 				HDSceneManager.instance.loadingWallSetting(0);
 				HDSceneManager.instance.ChangeView(mDO.LoadMethod, mDO.FinishedMethod);
@@ -456,7 +456,7 @@ public class RankingInfoCell : MonoBehaviour {
 				DataManager.instance.addDailyMission(HDDefine.DailyMissionType.SpecialDungeon, 1);
 				DataManager.instance.BuidingExpUp(
 					HDDefine.BuildingType.AttributeLab,
-					(int)((float)DataManager.instance.mSpecialTicket * Common.SpecialDungeonJoinExp));
+					5 * Common.SpecialDungeonJoinExp);
 				DungeonObject mDO = DataManager.instance.JoinSpecialDungeon(type);
 				HDSceneManager.instance.loadingWallSetting(0);
 				HDSceneManager.instance.ChangeView(mDO.LoadMethod, mDO.FinishedMethod);

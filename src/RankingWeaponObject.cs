@@ -172,7 +172,10 @@ public class RankingWeaponObject : MonoBehaviour {
 		EquipSpriteSetting();
 		
 		// At level 30 or more the label reads "Max"; a legend weapon above 30 reads the excess, so
-		// level 33 shows "Max+3" with the transcend frame.
+		// level 33 shows "Max+3" with the transcend frame; below 30 it reads the level, e.g. "Lv.5".
+		if(LevelLabel != null) {
+			LevelLabel.gameObject.SetActive(true);
+		}
 		if(mUO.stat.sLevel.Value >= 30) {
 			if(mWeaponInfo.mLegendFlag) {
 				if(mUO.stat.sLevel.Value > 30) {
@@ -212,6 +215,9 @@ public class RankingWeaponObject : MonoBehaviour {
 				}
 			}
 		} else {
+			if(LevelLabel != null) {
+				LevelLabel.text = string.Format("Lv.{0}", mUO.stat.sLevel.Value);
+			}
 			if(UniversalBackground != null) {
 				UniversalBackground.spriteName = "ItemBackground";
 			}

@@ -36,6 +36,12 @@ public class Web_RegistBossRanking : NetworkBase
         writer.WritePropertyName("action_count");
         writer.Write(DataManager.instance.sActionCount.Value);
 
+        writer.WritePropertyName("nickname");
+        writer.Write(mNickName);
+
+        writer.WritePropertyName("score");
+        writer.Write(nScore);
+
         writer.WritePropertyName("nowcash");
         writer.Write(DataManager.instance.sCash.Value);
 

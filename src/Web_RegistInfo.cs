@@ -131,18 +131,28 @@ public class Web_RegistInfo : NetworkBase
     {
         if (nResultCode == -1)
         {
+            if (callback != null)
+            {
+                callback(false);
+            }
             return;
         }
 
         JsonData jsonObject = JsonMapper.ToObject(strResult);
 
         //Result
+        int nResult = -1;
         if (jsonObject.Keys.Contains("result"))
         {
-            int nResult = int.Parse(jsonObject["result"].ToString());
+            nResult = int.Parse(jsonObject["result"].ToString());
         }
 
 		// The refresh flag is cleared whenever a response is parsed, whatever the result.
 		DataManager.instance.mRankingInfoRefresh = false;
+
+        if (callback != null)
+        {
+            callback(nResult == (int)HDNetwork.NetworkProtocol.OK);
+        }
     }
 }

@@ -270,8 +270,11 @@ public class NetworkTests : IDisposable
 		if (hasId == false)
 			dm.UniqueID = "";
 		bool called = false;
-		Send(new Web_RegistBossRanking(b => called = b));
+		Send(new Web_RegistBossRanking(b => called = b) { nScore = 1234, mNickName = "Nick" });
 		Assert.Equal(hasId, called);
+		JsonData body = Sent("/prod/rankingnormal");
+		Assert.Equal(1234, (int)body["score"]);
+		Assert.Equal("Nick", (string)body["nickname"]);
 	}
 
 	[Fact]

@@ -171,6 +171,8 @@ public class RankingTests : IDisposable
 		Assert.Equal("12 7", cell.DungeonInfoLabel.text);
 		Assert.True(cell.GoDungeonButton.activeSelf);
 		Assert.Equal("1", cell.HeroSprites[0].spriteName);
+		Assert.True(cell.HeroSprites[0].gameObject.activeSelf);
+		Assert.True(cell.HeroGradeSprites[0].gameObject.activeSelf);
 		Assert.Equal(dm.GetRankHeroJobSpriteName(5, 1), cell.HeroSprites[1].spriteName);
 		Assert.Equal("star2", cell.HeroGradeSprites[1].spriteName);
 		Assert.False(cell.ItemSprites[0].gameObject.activeSelf);
@@ -226,6 +228,7 @@ public class RankingTests : IDisposable
 	public void RankingInfoCell_ClickGo_SpecialDungeonSpendsFiveTicketsOrShowsTheLack(DungeonType type, int tickets, string lackKey)
 	{
 		dm.mGoldDungeonTicket = dm.mTreasureDungeonTicket = dm.mSpecialTicket = tickets;
+		int exp = dm.vVillageDataList[BuildingType.AttributeLab].mExp;
 		RankingInfoCell cell = Engine.Spawn<RankingInfoCell>();
 		cell.Setting(type, Row(3));
 		cell.ClickGo();
@@ -239,6 +242,7 @@ public class RankingTests : IDisposable
 		{
 			Assert.Equal(type, dm.mDungeonObjectList[DungeonType.GoldDungeon].mDungeonType);
 			Assert.Equal(1, dm.vDailyMissionCount[DailyMissionType.SpecialDungeon]);
+			Assert.Equal(exp + 5 * Common.SpecialDungeonJoinExp, dm.vVillageDataList[BuildingType.AttributeLab].mExp);
 		}
 	}
 
@@ -260,9 +264,11 @@ public class RankingTests : IDisposable
 		Assert.Equal("weapon_13", Screens.Open<InventoryItemPopup>(PopupType.InventoryItemPopup).WeaponSprite.spriteName);
 		PopupManager.instance.CloseAllPopup();
 
+		uo.stat.sLevel.Value = 5;
 		wo.Refresh(2);
 		Assert.Equal("weapon_2", wo.UniversalSprite.spriteName);
 		Assert.Equal("star2", wo.StarSprite.spriteName);
+		Assert.Equal("Lv.5", wo.LevelLabel.text);
 		wo.Refresh();
 		Assert.Equal(2, wo.mObjectIndex);
 
@@ -275,5 +281,8 @@ public class RankingTests : IDisposable
 		wo.None();
 		Assert.True(wo.mNoneSprite.activeSelf);
 		Assert.False(wo.StarParent.activeSelf);
+
+		wo.Refresh(2);  // 빈 칸에 다시 무기
+		Assert.True(wo.LevelLabel.gameObject.activeSelf);
 	}
 }
