@@ -449,8 +449,8 @@ public class SelectDeckPopup : HDPopup.PopupBase
     {
         if (DM.vHeroJobList.Count <= index)
         {
+            DM.vDeckStorage[DM.mDeckType].HeroIndexs[System.Array.IndexOf(DM.vDeckStorage[DM.mDeckType].HeroIndexs, index)] = 0;
             index = 0;
-            DM.vDeckStorage[DM.mDeckType].HeroIndexs[0] = 0;
         }
 
         HDStruct.HeroJobInfo p = DataManager.instance.vHeroJobList[index];
@@ -611,12 +611,18 @@ public class SelectDeckPopup : HDPopup.PopupBase
             }
         }
 
-        // A run needs at least one weapon in the deck. The click and join guards are released so
-        // the player can fix the deck and try again.
+        // A run needs at least one weapon in the deck. The auto modes stop and the click and join
+        // guards are released so the player can fix the deck and try again.
         if( isEmpty == false)
         {
             //inventory empty
             HDPopup.PopupManager.instance.CreateToast(HDTextLanguage.TextManager.instance.GetText("SpecialDungeonEmptyWeaponText"), false);
+            AutoTimeBackground.SetActive(false);
+            AutoTimeCountLabel.ForceText("5");
+            DM.mDungeonAutoNextFlag = false;
+            DM.mDungeonAutoStartFlag = false;
+            AutoNextTP.enabled = false;
+            AutoStartTR.enabled = false;
             JoinFlag = false;
             mClickFlag = false;
             return;

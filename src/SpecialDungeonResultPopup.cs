@@ -1145,7 +1145,7 @@ public class SpecialDungeonResultPopup : PopupBase {
                     HDSceneManager.instance.ChangeView(WDO.LoadMethod, WDO.FinishedMethod);
                     DataManager.instance.FirstUpdateTicketFreeFlag = true;
                     DM.mDragonTodayPlayCount[(int)DM.mDifficultyType]++;
-                    ClosePopup();
+                    ClickClosePopup();
                 } else {
                     PopupManager.instance.CreateToast(HDTextLanguage.TextManager.instance.GetText("WorldDungeonTicketLack"), false);
                     AutoTimeBackground.SetActive(false);

@@ -153,12 +153,15 @@ public class DungeonTests : IDisposable
 		Assert.Equal("체력 증가", Deck(DeckType.DragonRaid, DungeonType.DragonRaid).DragonRaidSkillLabel.text);
 	}
 
-	[Fact]
-	public void SelectDeck_HeroIndexAtTheJobCount_FallsBackToTheEmptySlot()
+	[Theory]
+	[InlineData(0)]
+	[InlineData(2)]
+	public void SelectDeck_HeroIndexAtTheJobCount_FallsBackToTheEmptySlot(int slot)
 	{
-		dm.vDeckStorage[DeckType.Gold].HeroIndexs[0] = dm.vHeroJobList.Count;
+		dm.vDeckStorage[DeckType.Gold].HeroIndexs[slot] = dm.vHeroJobList.Count;
 		SelectDeckPopup p = Deck(DeckType.Gold, DungeonType.GoldDungeon);
-		Assert.Equal("1", p.HeroSprites[0].spriteName);
+		Assert.Equal("1", p.HeroSprites[slot].spriteName);
+		Assert.Equal(0, dm.vDeckStorage[DeckType.Gold].HeroIndexs[slot]);
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -195,11 +198,15 @@ public class DungeonTests : IDisposable
 			ArmDeck(deck);
 		dm.mDragonRaidClearFlag[0] = toast == "SDP_ClearRaidDungeonText";
 		SelectDeckPopup p = Deck(deck, type);
+		dm.mDungeonAutoStartFlag = true;
 		p.ClickYesButton();
+		Assert.False(dm.mDungeonAutoStartFlag);
 		p.ClickYesButton();
 		Assert.Equal(2, Toasts(toast));
 		Assert.Equal(tickets, Ticket(deck).Value);
 		Assert.Same(p, Screens.Open<SelectDeckPopup>(PopupType.SelectDeckPopup));
+		Engine.RunFrames(3);  // 카운트다운도 다시 부르지 않는다
+		Assert.Equal(2, Toasts(toast));
 	}
 
 	[Fact]
