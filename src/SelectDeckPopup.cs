@@ -639,7 +639,7 @@ public class SelectDeckPopup : HDPopup.PopupBase
                 if( DM.mGoldDungeonTicket.Value >= 5 )
                 {
                     DM.UseTicket(5, HDDefine.SelectDungeonType.GoldDungeon);
-                    DM.BuidingExpUp(HDDefine.BuildingType.AttributeLab, (int)(DataManager.instance.mSpecialTicket * Common.SpecialDungeonJoinExp));
+                    DM.BuidingExpUp(HDDefine.BuildingType.AttributeLab, 5 * Common.SpecialDungeonJoinExp);
                     DM.addDailyMission(HDDefine.DailyMissionType.SpecialDungeon, 1);
                     DungeonObject dungeonObject = DataManager.instance.JoinSpecialDungeon(mDungeonType);
 
@@ -671,7 +671,7 @@ public class SelectDeckPopup : HDPopup.PopupBase
             case HDDefine.DeckType.Week_Neutral:
                 if (DM.mSpecialTicket.Value >= 5)
                 {
-                    DM.BuidingExpUp(HDDefine.BuildingType.AttributeLab, (int)(DataManager.instance.mSpecialTicket * Common.SpecialDungeonJoinExp));
+                    DM.BuidingExpUp(HDDefine.BuildingType.AttributeLab, 5 * Common.SpecialDungeonJoinExp);
 
                     DM.addDailyMission(HDDefine.DailyMissionType.SpecialDungeon, 1);
                     DungeonObject dungeonObject = DataManager.instance.JoinSpecialDungeon(mDungeonType);
@@ -697,7 +697,7 @@ public class SelectDeckPopup : HDPopup.PopupBase
             case HDDefine.DeckType.Treasure:
                 if (DM.mTreasureDungeonTicket.Value >= 5)
                 {
-                    DM.BuidingExpUp(HDDefine.BuildingType.AttributeLab, (int)(DataManager.instance.mSpecialTicket * Common.SpecialDungeonJoinExp));
+                    DM.BuidingExpUp(HDDefine.BuildingType.AttributeLab, 5 * Common.SpecialDungeonJoinExp);
                     DM.addDailyMission(HDDefine.DailyMissionType.SpecialDungeon, 1);
                     DungeonObject dungeonObject = DataManager.instance.JoinSpecialDungeon(mDungeonType);
 
@@ -738,7 +738,7 @@ public class SelectDeckPopup : HDPopup.PopupBase
 
                 if (DM.mWorldDungeonTicket.Value >= pData.nNeedTicket)
                 {
-                    DM.BuidingExpUp(HDDefine.BuildingType.AttributeLab, (int)(DataManager.instance.mSpecialTicket * Common.SpecialDungeonJoinExp));
+                    DM.BuidingExpUp(HDDefine.BuildingType.AttributeLab, pData.nNeedTicket * Common.SpecialDungeonJoinExp);
                     DM.addDailyMission(HDDefine.DailyMissionType.SpecialDungeon, 1);
                     DungeonObject dungeonObject = DataManager.instance.JoinSpecialDungeon(mDungeonType);
 

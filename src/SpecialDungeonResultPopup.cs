@@ -858,9 +858,8 @@ public class SpecialDungeonResultPopup : PopupBase {
                 // when it applied the clear.
                 if (DM.mGoldDungeonTicket.Value >= 5) {
                     DM.UseTicket(5, HDDefine.SelectDungeonType.GoldDungeon);
-                    // The experience is mSpecialTicket × SpecialDungeonJoinExp, truncated toward
-                    // zero by the int cast.
-                    DM.BuidingExpUp(HDDefine.BuildingType.AttributeLab, (int)(DataManager.instance.mSpecialTicket * Common.SpecialDungeonJoinExp));
+                    // The experience is the 5 tickets spent × SpecialDungeonJoinExp.
+                    DM.BuidingExpUp(HDDefine.BuildingType.AttributeLab, 5 * Common.SpecialDungeonJoinExp);
                     DM.addDailyMission(HDDefine.DailyMissionType.SpecialDungeon, 1);
                     DungeonObject gDO = DataManager.instance.JoinSpecialDungeon(DM.mNowViewDungeon);
 
@@ -895,7 +894,7 @@ public class SpecialDungeonResultPopup : PopupBase {
                         if (DM.mDungeonAutoNextFlag && !isFailed) {
                             DataManager.instance.mWeeklySelectFloor++;
                         }
-                        DM.BuidingExpUp(HDDefine.BuildingType.AttributeLab, (int)(DataManager.instance.mSpecialTicket * Common.SpecialDungeonJoinExp));
+                        DM.BuidingExpUp(HDDefine.BuildingType.AttributeLab, 5 * Common.SpecialDungeonJoinExp);
                         DM.addDailyMission(HDDefine.DailyMissionType.SpecialDungeon, 1);
                         DungeonObject aDO = DataManager.instance.JoinSpecialDungeon(DM.mNowViewDungeon);
                         HDSceneManager.instance.loadingWallSetting(0);
@@ -931,7 +930,7 @@ public class SpecialDungeonResultPopup : PopupBase {
                     if (DM.mDungeonAutoNextFlag && !isFailed) {
                         DataManager.instance.mWeeklySelectFloor++;
                     }
-                    DM.BuidingExpUp(HDDefine.BuildingType.AttributeLab, (int)(DataManager.instance.mSpecialTicket * Common.SpecialDungeonJoinExp));
+                    DM.BuidingExpUp(HDDefine.BuildingType.AttributeLab, 5 * Common.SpecialDungeonJoinExp);
                     DM.addDailyMission(HDDefine.DailyMissionType.SpecialDungeon, 1);
                     DungeonObject aDO = DataManager.instance.JoinSpecialDungeon(DM.mNowViewDungeon);
 
@@ -957,7 +956,7 @@ public class SpecialDungeonResultPopup : PopupBase {
                         if (DM.mDungeonAutoNextFlag && !isFailed) {
                             DataManager.instance.mTreasureSelectFloor++;
                         }
-                        DM.BuidingExpUp(HDDefine.BuildingType.AttributeLab, (int)(DataManager.instance.mSpecialTicket * Common.SpecialDungeonJoinExp));
+                        DM.BuidingExpUp(HDDefine.BuildingType.AttributeLab, 5 * Common.SpecialDungeonJoinExp);
                         DM.addDailyMission(HDDefine.DailyMissionType.SpecialDungeon, 1);
                         DungeonObject DO = DataManager.instance.JoinSpecialDungeon(DM.mNowViewDungeon);
 
@@ -992,7 +991,7 @@ public class SpecialDungeonResultPopup : PopupBase {
                     if (DM.mDungeonAutoNextFlag && !isFailed) {
                         DataManager.instance.mTreasureSelectFloor++;
                     }
-                    DM.BuidingExpUp(HDDefine.BuildingType.AttributeLab, (int)(DataManager.instance.mSpecialTicket * Common.SpecialDungeonJoinExp));
+                    DM.BuidingExpUp(HDDefine.BuildingType.AttributeLab, 5 * Common.SpecialDungeonJoinExp);
                     DM.addDailyMission(HDDefine.DailyMissionType.SpecialDungeon, 1);
                     DungeonObject DO = DataManager.instance.JoinSpecialDungeon(DM.mNowViewDungeon);
 
@@ -1050,7 +1049,7 @@ public class SpecialDungeonResultPopup : PopupBase {
                             
                             
                         }
-                        DM.BuidingExpUp(HDDefine.BuildingType.AttributeLab, (int)(DataManager.instance.mSpecialTicket * Common.SpecialDungeonJoinExp));
+                        DM.BuidingExpUp(HDDefine.BuildingType.AttributeLab, WMI.nNeedTicket * Common.SpecialDungeonJoinExp);
                         DM.addDailyMission(HDDefine.DailyMissionType.SpecialDungeon, 1);
                         DungeonObject WDO = DataManager.instance.JoinSpecialDungeon(DM.mNowViewDungeon);
                         HDSceneManager.instance.loadingWallSetting(0);
@@ -1097,7 +1096,7 @@ public class SpecialDungeonResultPopup : PopupBase {
 
                             
                         }
-                        DM.BuidingExpUp(HDDefine.BuildingType.AttributeLab, (int)(DataManager.instance.mSpecialTicket * Common.SpecialDungeonJoinExp));
+                        DM.BuidingExpUp(HDDefine.BuildingType.AttributeLab, WMI.nNeedTicket * Common.SpecialDungeonJoinExp);
                         DM.addDailyMission(HDDefine.DailyMissionType.SpecialDungeon, 1);
                         DungeonObject WDO = DataManager.instance.JoinSpecialDungeon(DM.mNowViewDungeon);
                         HDSceneManager.instance.loadingWallSetting(0);

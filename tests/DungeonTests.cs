@@ -166,17 +166,19 @@ public class DungeonTests : IDisposable
 	}
 
 	[Theory]
-	[InlineData(DeckType.Gold, DungeonType.GoldDungeon, 35)]
-	[InlineData(DeckType.Week_Fire, DungeonType.FireDungeon, 40)]
-	[InlineData(DeckType.Treasure, DungeonType.TreasureDungeon, 40)]
-	[InlineData(DeckType.World, DungeonType.WorldDungeon, 40)]
-	[InlineData(DeckType.DragonRaid, DungeonType.DragonRaid, 35)]
-	public void SelectDeck_YesButton_JoinsChargesAndCloses(DeckType deck, DungeonType type, int ticketsLeft)
+	[InlineData(DeckType.Gold, DungeonType.GoldDungeon, 35, 2500)]
+	[InlineData(DeckType.Week_Fire, DungeonType.FireDungeon, 40, 2500)]
+	[InlineData(DeckType.Treasure, DungeonType.TreasureDungeon, 40, 2500)]
+	[InlineData(DeckType.World, DungeonType.WorldDungeon, 40, 1000)]
+	[InlineData(DeckType.DragonRaid, DungeonType.DragonRaid, 35, 0)]
+	public void SelectDeck_YesButton_JoinsChargesAndCloses(DeckType deck, DungeonType type, int ticketsLeft, int labExp)
 	{
 		SetTicket(deck, 40);
 		ArmDeck(deck);
+		int exp = dm.vVillageDataList[BuildingType.AttributeLab].mExp;
 		Deck(deck, type).ClickYesButton();
 		Assert.Equal(ticketsLeft, Ticket(deck).Value);
+		Assert.Equal(labExp, dm.vVillageDataList[BuildingType.AttributeLab].mExp - exp);
 		Assert.Equal(type, dm.mNowViewDungeon);
 		Assert.Equal(dm.vDeckStorage[deck].ItemIndexs[0], dm.mDungeonObjectList[DungeonType.GoldDungeon].mDungeonEquipObjects[0].mUO.UniversalIndex);
 		Assert.Null(Screens.Open<SelectDeckPopup>(PopupType.SelectDeckPopup));
@@ -376,17 +378,18 @@ public class DungeonTests : IDisposable
 	}
 
 	[Theory]
-	[InlineData(DungeonType.GoldDungeon, false)]
-	[InlineData(DungeonType.EarthDungeon, false)]
-	[InlineData(DungeonType.TreasureDungeon, false)]
-	[InlineData(DungeonType.WorldDungeon, false)]
-	[InlineData(DungeonType.DragonRaid, true)]
-	public void Result_JoinDungeon_AutoNextJoinsTheNextRun(DungeonType type, bool failed)
+	[InlineData(DungeonType.GoldDungeon, false, 2500)]
+	[InlineData(DungeonType.EarthDungeon, false, 2500)]
+	[InlineData(DungeonType.TreasureDungeon, false, 2500)]
+	[InlineData(DungeonType.WorldDungeon, false, 1000)]
+	[InlineData(DungeonType.DragonRaid, true, 0)]
+	public void Result_JoinDungeon_AutoNextJoinsTheNextRun(DungeonType type, bool failed, int labExp)
 	{
 		dm.mDungeonAutoNextFlag = true;
 		SpecialDungeonResultPopup p = Result(type, failed);
-		int gold = dm.mGoldDungeonTicket, world = dm.mWorldDungeonTicket;
+		int gold = dm.mGoldDungeonTicket, world = dm.mWorldDungeonTicket, exp = dm.vVillageDataList[BuildingType.AttributeLab].mExp;
 		p.ClickOkay();  // 자동 모드에서는 바로 다음 판
+		Assert.Equal(labExp, dm.vVillageDataList[BuildingType.AttributeLab].mExp - exp);
 		Assert.Null(Screens.Open<SpecialDungeonResultPopup>(PopupType.SpecialDungeonResultPopup));
 		Assert.Equal(type, dm.mNowViewDungeon);
 		Assert.Equal(type == DungeonType.GoldDungeon ? gold - 5 : gold, dm.mGoldDungeonTicket.Value);
