@@ -69,10 +69,9 @@ public class MissionRewardCell : MonoBehaviour
 		{
 			DM = DataManager.instance;
 		}
-		// The three branches together mean "the month or the day differs from the last claim
-		// date". The year is never compared, so a claim on the same month and day one year later
-		// counts as the same day.
-		if (((DM.mAttend7RewardLastGotDate.Month == HDTime.Time.Month && DM.mAttend7RewardLastGotDate.Day != HDTime.Time.Day) || (DM.mAttend7RewardLastGotDate.Month != HDTime.Time.Month && DM.mAttend7RewardLastGotDate.Day == HDTime.Time.Day) || (DM.mAttend7RewardLastGotDate.Month != HDTime.Time.Month && DM.mAttend7RewardLastGotDate.Day != HDTime.Time.Day)) && DM.mAttend7RewardGetCount == mIndex)
+		// The branches together mean "the year, the month or the day differs from the last claim
+		// date".
+		if (((DM.mAttend7RewardLastGotDate.Month == HDTime.Time.Month && DM.mAttend7RewardLastGotDate.Day != HDTime.Time.Day) || (DM.mAttend7RewardLastGotDate.Month != HDTime.Time.Month && DM.mAttend7RewardLastGotDate.Day == HDTime.Time.Day) || (DM.mAttend7RewardLastGotDate.Month != HDTime.Time.Month && DM.mAttend7RewardLastGotDate.Day != HDTime.Time.Day) || DM.mAttend7RewardLastGotDate.Year != HDTime.Time.Year) && DM.mAttend7RewardGetCount == mIndex)
 		{
 			GetButtonSprite.spriteName = "ui_store_9";
 			GetButton.normalSprite = "ui_store_9";
@@ -100,7 +99,7 @@ public class MissionRewardCell : MonoBehaviour
 		// Refresh runs first so DM is set before the date checks below, even if Setting was never
 		// called.
 		Refresh();
-		if ((DM.mAttend7RewardLastGotDate.Month == HDTime.Time.Month && DM.mAttend7RewardLastGotDate.Day != HDTime.Time.Day) || (DM.mAttend7RewardLastGotDate.Month != HDTime.Time.Month && DM.mAttend7RewardLastGotDate.Day == HDTime.Time.Day) || (DM.mAttend7RewardLastGotDate.Month != HDTime.Time.Month && DM.mAttend7RewardLastGotDate.Day != HDTime.Time.Day))
+		if ((DM.mAttend7RewardLastGotDate.Month == HDTime.Time.Month && DM.mAttend7RewardLastGotDate.Day != HDTime.Time.Day) || (DM.mAttend7RewardLastGotDate.Month != HDTime.Time.Month && DM.mAttend7RewardLastGotDate.Day == HDTime.Time.Day) || (DM.mAttend7RewardLastGotDate.Month != HDTime.Time.Month && DM.mAttend7RewardLastGotDate.Day != HDTime.Time.Day) || DM.mAttend7RewardLastGotDate.Year != HDTime.Time.Year)
 		{
 			if (DM.mAttend7RewardGetCount == mIndex)
 			{

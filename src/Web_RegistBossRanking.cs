@@ -66,13 +66,17 @@ public class Web_RegistBossRanking : NetworkBase
     }
     
     /// <summary>
-    /// The callback fires only when the response contains both "result" and "worldranking".
-    /// Otherwise it is never called.
+    /// The callback reports true only when the response contains both "result" and "worldranking",
+    /// and false otherwise.
     /// </summary>
     public override void Receive(int nResultCode, string strResult, string strError)
     {
         if (nResultCode == -1)
         {
+            if (callback != null)
+            {
+                callback(false);
+            }
             return;
         }
 
@@ -81,6 +85,10 @@ public class Web_RegistBossRanking : NetworkBase
         //Result
         if (jsonObject.Keys.Contains("result") == false)
         {
+            if (callback != null)
+            {
+                callback(false);
+            }
             return;
         }
 
@@ -90,6 +98,13 @@ public class Web_RegistBossRanking : NetworkBase
             if (callback != null)
             {
                 callback(true);
+            }
+        }
+        else
+        {
+            if (callback != null)
+            {
+                callback(false);
             }
         }
     }

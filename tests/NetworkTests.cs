@@ -264,12 +264,12 @@ public class NetworkTests : IDisposable
 
 	[Theory]
 	[InlineData(true)]
-	[InlineData(false)]	// 서버가 worldranking 없이 거절하면 콜백 없음
-	public void RegistBossRanking_CallsBackOnlyWithAWorldRanking(bool hasId)
+	[InlineData(false)]	// 서버가 worldranking 없이 거절
+	public void RegistBossRanking_CallsBackTrueOnlyWithAWorldRanking(bool hasId)
 	{
 		if (hasId == false)
 			dm.UniqueID = "";
-		bool called = false;
+		bool? called = null;
 		Send(new Web_RegistBossRanking(b => called = b) { nScore = 1234, mNickName = "Nick" });
 		Assert.Equal(hasId, called);
 		JsonData body = Sent("/prod/rankingnormal");

@@ -59,6 +59,12 @@ public class SocialSoundSlackTests
 		SM.Login();
 		Assert.True(Engine.RunUntil(() => SM.m_bLoginFlag, 10));
 		Assert.Equal(2, Play.SignInCount);
+
+		// a second attempt reads as neither done nor signed in until its answer
+		SM.Login();
+		Assert.False(SM.m_bConnectCompleteFlag);
+		Assert.False(SM.m_bLoginFlag);
+		Assert.True(Engine.RunUntil(() => SM.m_bConnectCompleteFlag && SM.m_bLoginFlag, 10));
 	}
 
 	[Theory]

@@ -88,8 +88,10 @@ namespace HDSocial
                     {
                         // Signing out first means each call starts a fresh sign-in with the
                         // platform re-initialised and re-activated, rather than reusing an earlier
-                        // session.
+                        // session; the flags of an earlier attempt are cleared with it.
                         PlayGamesPlatform.Instance.SignOut();
+                        m_bLoginFlag = false;
+                        m_bConnectCompleteFlag = false;
                         // Server auth code is requested as false, so no code for a backend is
                         // asked for; only the client-side sign-in is used.
                         PlayGamesClientConfiguration config = new PlayGamesClientConfiguration.Builder().RequestServerAuthCode(false).Build();
@@ -335,8 +337,7 @@ namespace HDSocial
             }
 
             // Set on both success and failure, so it means "the attempt finished", not "signed
-            // in"; it is never reset here, so a second Login leaves it true from the previous
-            // attempt.
+            // in"; Login clears it when a new attempt starts.
             m_bConnectCompleteFlag = true;
         }
 
