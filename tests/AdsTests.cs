@@ -9,7 +9,7 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
 
-/// <summary>Rewarded, interstitial and banner ads through AdsManager as the scene starts it (issue 8).</summary>
+/// <summary>Rewarded, interstitial and banner ads through AdsManager as the scene starts it.</summary>
 public class AdsTests
 {
 	const string Unit1 = "YOUR_ADMOB_REWARDED_AD_UNIT_ID_1", Unit2 = "YOUR_ADMOB_REWARDED_AD_UNIT_ID_2";

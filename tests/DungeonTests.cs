@@ -5,7 +5,7 @@ using HDPopup;
 using UnityEngine;
 using Xunit;
 
-// 던전 화면 (issue 6): NormalDungeonCell, SelectDeckPopup, SpecialDungeonResultPopup
+// 던전 화면: NormalDungeonCell, SelectDeckPopup, SpecialDungeonResultPopup
 public class DungeonTests : IDisposable
 {
 	readonly DataManager dm;

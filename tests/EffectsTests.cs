@@ -7,7 +7,7 @@ using LitJson;
 using UnityEngine;
 using Xunit;
 
-// Attendance rewards (MissionRewardCell), the damage and particle effects and the max-view button (issue 10).
+// Attendance rewards (MissionRewardCell), the damage and particle effects and the max-view button.
 public class EffectsTests
 {
 	public EffectsTests()

@@ -41,7 +41,7 @@ static class Screens
 	}
 }
 
-// 랭킹 화면 (issue 5): RankingCell, RankingInfoCell, RankingWeaponObject
+// 랭킹 화면: RankingCell, RankingInfoCell, RankingWeaponObject
 public class RankingTests : IDisposable
 {
 	readonly GameServerHost server = new GameServerHost();

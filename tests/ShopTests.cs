@@ -13,7 +13,7 @@ using UnityEngine;
 using Xunit;
 using P = Purchaser.IAPProduct;
 
-// The shop and purchases (issue 7, DESIGN.md 10): the scene started as the example starts it, the
+// The shop and purchases: the scene started as the example starts it, the
 // store stand-in answering unpaid unless a test itself switches it to paid.
 public class ShopTests : IDisposable
 {
@@ -486,7 +486,7 @@ public class ShopTests : IDisposable
 		Assert.Equal(50, (int)Saved()["Cash"]);
 	}
 
-	// Issue 18: what the purchases gave comes back when the game starts again on the same prefs file.
+	// What the purchases gave comes back when the game starts again on the same prefs file.
 	[Fact]
 	public void Paid_Purchases_OutlastARelaunch()
 	{

@@ -12,7 +12,7 @@ using Model;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Sign-in and leaderboards, sound and the chat-webhook reports, with the scene started (issue 9).</summary>
+/// <summary>Sign-in and leaderboards, sound and the chat-webhook reports, with the scene started.</summary>
 public class SocialSoundSlackTests
 {
 	static SocialManager SM { get { return SocialManager.instance; } }

@@ -3,7 +3,7 @@ using HDDefine;
 using UnityEngine;
 using Xunit;
 
-// The start (issue 2): the scene built as the example builds it, GameMain setting the game going.
+// The start: the scene built as the example builds it, GameMain setting the game going.
 public class StartTests
 {
 	public StartTests()
@@ -56,7 +56,7 @@ public class StartTests
 		Assert.NotEqual(id, Util.instance.GetUniqueID());
 	}
 
-	// Issue 13: a second launch on the same prefs file goes on with the first one's game.
+	// A second launch on the same prefs file goes on with the first one's game.
 	[Fact]
 	public void Relaunch_GoesOnWithTheSavedGameUnderOneId()
 	{
