@@ -206,7 +206,7 @@ public partial class DataManager : MonoBehaviour
 	/// </summary>
 	public void SendRankinDataSetting()
 	{
-		for (int i = 0; i < 16; ++i)
+		for (int i = 0; i < (int)DungeonType.ShadowDungeon_10f; ++i)
 		{
 			for (int j = 0; j < 5; ++j)
 			{
@@ -458,11 +458,11 @@ public partial class DataManager : MonoBehaviour
 							{
 								// Same rule as in newRecord: the deck index is the dungeon value
 								// minus 5.
-								vRankingList[(HDDefine.DungeonType)i].vHeroInfo[j].nUseJobIndex = vDeckStorage[(HDDefine.DeckType)((int)i-5)].HeroIndexs[j];
+								vRankingList[(HDDefine.DungeonType)i].vHeroInfo[j].nUseJobIndex = vDeckStorage[(HDDefine.DeckType)(i-5)].HeroIndexs[j];
 								vRankingList[(HDDefine.DungeonType)i].vHeroInfo[j].nLevel = -1;
-								vRankingList[(HDDefine.DungeonType)i].vHeroInfo[j].nReinforce = vHeroJobList[vDeckStorage[(HDDefine.DeckType)((int)i - 5)].HeroIndexs[j]].nReinforce;
+								vRankingList[(HDDefine.DungeonType)i].vHeroInfo[j].nReinforce = vHeroJobList[vDeckStorage[(HDDefine.DeckType)(i - 5)].HeroIndexs[j]].nReinforce;
 
-								UniversalObject temp = GetInventoryItem(vDeckStorage[(HDDefine.DeckType)((int)i-5)].ItemIndexs[j]);
+								UniversalObject temp = GetInventoryItem(vDeckStorage[(HDDefine.DeckType)(i-5)].ItemIndexs[j]);
 								if (temp == null)
 								{
 									vRankingList[(HDDefine.DungeonType)i].vUOs[j].UniversalIndex = -1;
