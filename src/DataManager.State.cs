@@ -598,7 +598,7 @@ public partial class DataManager
 				skill.mLevel = (int)skills[i + 2];
 				// 스킬 정보는 표에서 다시 찾는다 (0 번 칸은 사용 종류 0, 나머지는 1)
 				if (skill.nSkillIndex != -1)
-					skill.mSkillInfo = mSkillData.GetData((Grade)uo.stat.sGrade.Value - 1, uo.stat.sTier.Value, (SkillUseType)(i == 0 ? 0 : 1), skill.nSkillIndex);
+					skill.mSkillInfo = mSkillData.GetData((Grade)uo.stat.sGrade.Value - 1, uo.stat.sTier.Value, i == 0 ? SkillUseType.Passive : SkillUseType.Active, skill.nSkillIndex);
 				uo.vSkill.Add(skill);
 			}
 			uo.InitAbility();
