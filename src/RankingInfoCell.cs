@@ -70,7 +70,7 @@ public class RankingInfoCell : MonoBehaviour {
 		} else {
 		// Dungeon types below 5 are the ones whose label takes both floor and party level; the
 		// other branch shows the floor alone and never allows entry.
-		if((int)mDungeonType < 5) {
+		if((int)mDungeonType < (int)HDDefine.DungeonType.GoldDungeon) {
 			
 			DungeonInfoLabel.SetText(new string[]{
 				mRankingData.nFloor.Value.ToString(),
@@ -78,7 +78,7 @@ public class RankingInfoCell : MonoBehaviour {
 			});
 			// Entry is offered only while the currently viewed dungeon is also one of the first
 			// five types; the unlock flag of the row's own dungeon then picks which button shows.
-			if((int)DataManager.instance.mNowViewDungeon < 5) {
+			if((int)DataManager.instance.mNowViewDungeon < (int)HDDefine.DungeonType.GoldDungeon) {
 				GoDungeonButton.SetActive(DataManager.instance.vDungeonDataList[dType].mUnlockFlag);
 				GoDungeonLockButton.SetActive(!DataManager.instance.vDungeonDataList[dType].mUnlockFlag);
 			} else {
@@ -94,7 +94,7 @@ public class RankingInfoCell : MonoBehaviour {
 				if(mRankingData.vHeroInfo[i].nUseJobIndex == 0) {
 					HeroSprites[i].gameObject.SetActive(true);
 					HeroGradeSprites[i].gameObject.SetActive(true);
-					HeroSprites[i].spriteName = (((int)i + 1) + ((int)dType * 5)).ToString();
+					HeroSprites[i].spriteName = ((i + 1) + ((int)dType * 5)).ToString();
 					HeroGradeSprites[i].spriteName = "star1";
 					mHeroNoneSprite[i].SetActive(false);
 				} else {
@@ -204,7 +204,7 @@ public class RankingInfoCell : MonoBehaviour {
 				if(mRankingData.vHeroInfo[i].nUseJobIndex == 0 || mRankingData.vHeroInfo[i].nUseJobIndex == -1) {
 					HeroSprites[i].gameObject.SetActive(true);
 					HeroGradeSprites[i].gameObject.SetActive(true);
-					HeroSprites[i].spriteName = ((int)i + 1).ToString();
+					HeroSprites[i].spriteName = (i + 1).ToString();
 					HeroGradeSprites[i].spriteName = "star1";
 					mHeroNoneSprite[i].SetActive(false);
 				} else {
