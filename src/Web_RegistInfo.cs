@@ -87,7 +87,7 @@ public class Web_RegistInfo : NetworkBase
         // for 1 + 16 x 57 = 913 values in all.
         writer.Write(Common.RankNetworkVersion);
         //16으로 해야됨. 기존꺼 하고 뮤탄트 새로운거
-        for(int i = 0 ; i < 16 ; i++)  //마지막은 무한대.
+        for(int i = 0 ; i < (int)HDDefine.DungeonType.ShadowDungeon_10f ; i++)  //마지막은 무한대.
         {
             // The loop casts i from 0 to 15 to DungeonType, so every one of those keys must exist
             // in vRankingList.
