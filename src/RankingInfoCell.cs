@@ -70,7 +70,7 @@ public class RankingInfoCell : MonoBehaviour {
 		} else {
 		// Dungeon types below 5 are the ones whose label takes both floor and party level; the
 		// other branch shows the floor alone and never allows entry.
-		if((int)mDungeonType < (int)HDDefine.DungeonType.GoldDungeon) {
+		if(mDungeonType < HDDefine.DungeonType.GoldDungeon) {
 			
 			DungeonInfoLabel.SetText(new string[]{
 				mRankingData.nFloor.Value.ToString(),
@@ -78,7 +78,7 @@ public class RankingInfoCell : MonoBehaviour {
 			});
 			// Entry is offered only while the currently viewed dungeon is also one of the first
 			// five types; the unlock flag of the row's own dungeon then picks which button shows.
-			if((int)DataManager.instance.mNowViewDungeon < (int)HDDefine.DungeonType.GoldDungeon) {
+			if(DataManager.instance.mNowViewDungeon < HDDefine.DungeonType.GoldDungeon) {
 				GoDungeonButton.SetActive(DataManager.instance.vDungeonDataList[dType].mUnlockFlag);
 				GoDungeonLockButton.SetActive(!DataManager.instance.vDungeonDataList[dType].mUnlockFlag);
 			} else {
