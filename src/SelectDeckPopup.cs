@@ -334,15 +334,15 @@ public class SelectDeckPopup : HDPopup.PopupBase
 
                 WorldMapInfoData pData = DM.mWorldMapData.GetStageData(DM.mDifficultyType, DM.mWorldMapNowWorldIndex, DM.mWorldMapNowStageIndex);
                 WorldProductGoldLabel.ForceText(string.Format(HDTextLanguage.TextManager.instance.GetText("WorldRewardGoldText"), pData.nGold.Min.Value, pData.nGold.Max.Value));
-                int mm2 = 0;
-                // Walks rune chances in order and stops at the first zero chance. mm2 ends as the
+                int lastRuneIndex = 0;
+                // Walks rune chances in order and stops at the first zero chance. lastRuneIndex ends as the
                 // rune index of the last nonzero entry, and stays 0 if the first chance is already
                 // zero.
                 for (int i = 0; i < pData.vRunePerList.Length; i++)
                 {
                     if (pData.vRunePerList[i] != 0)
                     {
-                        mm2 = pData.vRuneIndexList[i];
+                        lastRuneIndex = pData.vRuneIndexList[i];
                     }
                     else
                     {
@@ -352,7 +352,7 @@ public class SelectDeckPopup : HDPopup.PopupBase
                 TicketCountLabel.text = string.Format("-{0}", pData.nNeedTicket);
                 // The reward range runs from the first rune index to the last one reached by the
                 // loop above.
-                WorldProductRuneLabel.ForceText(string.Format(HDTextLanguage.TextManager.instance.GetText("WorldRewardRuneText"), pData.vRuneIndexList[0], mm2));
+                WorldProductRuneLabel.ForceText(string.Format(HDTextLanguage.TextManager.instance.GetText("WorldRewardRuneText"), pData.vRuneIndexList[0], lastRuneIndex));
 
                 GoldTicketSprite.SetActive(false);
                 WeeklyTicketSprite.SetActive(false);
@@ -597,23 +597,23 @@ public class SelectDeckPopup : HDPopup.PopupBase
         DM.JobInitialize();
         DM.mBackupDungeonType = HDDefine.DungeonType.NormalDungeon1;
 
-        bool isEmpty = false;
+        bool hasWeapon = false;
         JoinFlag = true;
 
-        // isEmpty becomes true as soon as any slot has a weapon. So true here means at least one
+        // hasWeapon becomes true as soon as any slot has a weapon. So true here means at least one
         // weapon is equipped.
         for( int i=0; i < 5;i++)
         {
             if (DM.vDeckStorage[DM.mDeckType].ItemIndexs[i] != -1 )
             {
-                isEmpty = true;
+                hasWeapon = true;
                 break;
             }
         }
 
         // A run needs at least one weapon in the deck. The auto modes stop and the click and join
         // guards are released so the player can fix the deck and try again.
-        if( isEmpty == false)
+        if( hasWeapon == false)
         {
             //inventory empty
             HDPopup.PopupManager.instance.CreateToast(HDTextLanguage.TextManager.instance.GetText("SpecialDungeonEmptyWeaponText"), false);
@@ -828,17 +828,17 @@ public class SelectDeckPopup : HDPopup.PopupBase
     /// </summary>
     public void ClickAutoStart()
     {
-        bool isEmpty = false;
+        bool hasWeapon = false;
         for (int i = 0; i < 5; i++)
         {
             if (DM.vDeckStorage[DM.mDeckType].ItemIndexs[i] != -1)
             {
-                isEmpty = true;
+                hasWeapon = true;
                 break;
             }
         }
 
-        if (isEmpty == false)
+        if (hasWeapon == false)
         {
             //inventory empty
             HDPopup.PopupManager.instance.CreateToast(HDTextLanguage.TextManager.instance.GetText("SpecialDungeonEmptyWeaponText"), false);
@@ -876,17 +876,17 @@ public class SelectDeckPopup : HDPopup.PopupBase
             return;
         }
 
-        bool isEmpty = false;
+        bool hasWeapon = false;
         for (int i = 0; i < 5; i++)
         {
             if (DM.vDeckStorage[DM.mDeckType].ItemIndexs[i] != -1)
             {
-                isEmpty = true;
+                hasWeapon = true;
                 break;
             }
         }
 
-        if (isEmpty == false)
+        if (hasWeapon == false)
         {
             //inventory empty
             HDPopup.PopupManager.instance.CreateToast(HDTextLanguage.TextManager.instance.GetText("SpecialDungeonEmptyWeaponText"), false);
