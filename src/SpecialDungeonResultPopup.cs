@@ -269,7 +269,7 @@ public class SpecialDungeonResultPopup : PopupBase {
                 
                 DragonRaidMonData DRMD = DM.mDragonRaidData.GetData(DM.mDifficultyType, DM.mTodayDragonSkillType[(int)DM.mDifficultyType]);
                 MonsterInfoData MID = DM.mMonsterData.GetData(DM.mTodayDragonMonsterIndex[(int)DM.mDifficultyType]);
-                mHPMax = (long)DM.sDragonsMaxHp[(int)DM.mDifficultyType].Value;
+                mHPMax = DM.sDragonsMaxHp[(int)DM.mDifficultyType].Value;
                 DragonRaidHPLabel.ForceText(string.Format("{0:#,##0} / {1:#,##0}", DM.sDragonsNowHp[(int)DM.mDifficultyType].Value, mHPMax));
                 // Fill ratio is the HP left over the max. For example, 250,000 of 1,000,000 gives
                 // 0.25.
@@ -356,7 +356,7 @@ public class SpecialDungeonResultPopup : PopupBase {
                 // world and stage counts for every difficulty. For example, with 10 worlds of 20
                 // stages, difficulty 1, world 2, stage 4 gives 1*200 + 2*20 + 4 + 1 = 245. The +1
                 // makes the first stage 1, not 0.
-                int SentFloor = ((int)DM.mDifficultyType * DM.mWorldMapData.GetWorldCount(HDDefine.WorldMapDifficultyType.Normal) * DM.mWorldMapData.GetStageCount(HDDefine.WorldMapDifficultyType.Normal, 0)) + ((int)DM.mWorldMapNowWorldIndex * DM.mWorldMapData.GetStageCount(HDDefine.WorldMapDifficultyType.Normal, 0)) + (int)DM.mWorldMapNowStageIndex + 1;
+                int SentFloor = ((int)DM.mDifficultyType * DM.mWorldMapData.GetWorldCount(HDDefine.WorldMapDifficultyType.Normal) * DM.mWorldMapData.GetStageCount(HDDefine.WorldMapDifficultyType.Normal, 0)) + (DM.mWorldMapNowWorldIndex * DM.mWorldMapData.GetStageCount(HDDefine.WorldMapDifficultyType.Normal, 0)) + DM.mWorldMapNowStageIndex + 1;
                 if (!DM.mSpecialDungeonMissionFailed && SentFloor > DataManager.instance.vSentdInfo[DataManager.instance.mNowViewDungeon]) {
                     DataManager.instance.newRecord(DataManager.instance.mNowViewDungeon, SentFloor, true);
                     DataManager.instance.vSentdInfo[DataManager.instance.mNowViewDungeon] = SentFloor;
@@ -434,7 +434,7 @@ public class SpecialDungeonResultPopup : PopupBase {
                 WorldMapInfoData WMID = DM.mWorldMapData.GetStageData(DM.mDifficultyType, DM.mWorldMapNowWorldIndex, DM.mWorldMapNowStageIndex);
                 if (!DM.mSpecialDungeonMissionFailed) {
                     DM.AddAchievementCount(HDDefine.AchievementType.WorldStageClear, 1);
-                    WorldTitleLabel.ForceText(string.Format(HDTextLanguage.TextManager.instance.GetText("WorldResultPopup_TItleSuccessText"), (int)DM.mWorldMapNowWorldIndex + 1, (int)DM.mWorldMapNowStageIndex + 1));
+                    WorldTitleLabel.ForceText(string.Format(HDTextLanguage.TextManager.instance.GetText("WorldResultPopup_TItleSuccessText"), DM.mWorldMapNowWorldIndex + 1, DM.mWorldMapNowStageIndex + 1));
                     
                     
                     // The first StarCount stars are lit. For example, StarCount 2 lights indices 0
@@ -507,7 +507,7 @@ public class SpecialDungeonResultPopup : PopupBase {
                     DM.addGold(Gold);
                 } else {
 
-                    WorldTitleLabel.ForceText(string.Format(HDTextLanguage.TextManager.instance.GetText("WorldResultPopup_TItleFailedText"), (int)DM.mWorldMapNowWorldIndex + 1, (int)DM.mWorldMapNowStageIndex + 1));
+                    WorldTitleLabel.ForceText(string.Format(HDTextLanguage.TextManager.instance.GetText("WorldResultPopup_TItleFailedText"), DM.mWorldMapNowWorldIndex + 1, DM.mWorldMapNowStageIndex + 1));
                     for (int i = 0; i < 3; i++) {
                         BigStarSprites[i].spriteName = "ui_worldmap_36";
                         SmallStarSprites[i].spriteName = "ui_worldmap_17";
