@@ -44,17 +44,17 @@ public class MoveDamageEffect : MonoBehaviour
 	{
 		if (mTrans != null && mStartFlag)
 		{
-			double num = Util.instance.GetSin(90f, StartTime, 250f, 0.6f);
-			// num2 is the fraction of the 0.6 s lifetime that has passed; at 0.3 s it is 0.5, so
+			double sinOffset = Util.instance.GetSin(90f, StartTime, 250f, 0.6f);
+			// progress is the fraction of the 0.6 s lifetime that has passed; at 0.3 s it is 0.5, so
 			// half of RandomX has been covered.
-			float num2 = (Time.realtimeSinceStartup - StartTime) / 0.6f;
+			float progress = (Time.realtimeSinceStartup - StartTime) / 0.6f;
 			Vector3 localPosition = mTrans.localPosition;
-			localPosition.x = defualtPositionX - RandomX * num2;
-			localPosition.y = Y + (float)num;
+			localPosition.x = defualtPositionX - RandomX * progress;
+			localPosition.y = Y + (float)sinOffset;
 			mTrans.localPosition = localPosition;
 			// The object hides itself once the full lifetime has elapsed, so it can be reused by
 			// calling Play again.
-			if (num2 >= 1f)
+			if (progress >= 1f)
 			{
 				mStartFlag = false;
 				base.gameObject.SetActive(false);
