@@ -69,9 +69,9 @@ public class AdsManager : MonoBehaviour {
 
 		AdSize adSize = new AdSize (320, 50);
         bannerView = new BannerView(Common.BannerAdKey, adSize, GoogleMobileAds.Api.AdPosition.Bottom);
-		AdRequest request2 = new AdRequest.Builder().Build();
+		AdRequest bannerRequest = new AdRequest.Builder().Build();
 		// Load the banner with the request.
-		bannerView.LoadAd(request2);
+		bannerView.LoadAd(bannerRequest);
 
 		bannerView.OnAdLoaded += HandleBannerOnAdLoaded;
 		bannerView.OnAdFailedToLoad += HandleBannerOnAdFailedToLoad;
