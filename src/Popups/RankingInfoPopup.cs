@@ -15,8 +15,8 @@ public class RankingInfoPopup : PopupBase
 		for (int i = 0; i < InfoCells.Length; i++)
 		{
 			// 일반 던전 0~4 는 i 번째 줄, 스페셜 던전은 첫 줄만
-			DungeonType rowType = (int)dType < (int)DungeonType.GoldDungeon ? (DungeonType)i : dType;
-			bool show = (int)dType < (int)DungeonType.GoldDungeon ? i < 5 : i == 0;
+			DungeonType rowType = dType < DungeonType.GoldDungeon ? (DungeonType)i : dType;
+			bool show = dType < DungeonType.GoldDungeon ? i < 5 : i == 0;
 			InfoCells[i].gameObject.SetActive(show);
 			if (show)
 			{
