@@ -244,6 +244,8 @@ public class AdsManager : MonoBehaviour {
                                 WaitLoading = false;
                             }
                             break;
+                        // A waited load that fails gives up the same way as one that times out.
+                        case HDDefine.AdsResultType.LoadingFailed:
                         case HDDefine.AdsResultType.Loading:
                             if (WaitLoading)
                             {

@@ -168,6 +168,20 @@ public class AdsTests
 		Assert.True(result.Value);
 	}
 
+	[Fact]
+	public void ShowAd_WaitedLoadThenFails_GivesUpWithPopupAndTouchUnblocked()
+	{
+		StartScene(() => RewardBasedVideoAd.FailLoads = true);
+		Engine.RunFrames(3);
+		Assert.False(Ads.ShowAd(r => { }));
+		// the second source reloads, the first is still loading: the show waits, and that load fails
+		Assert.True(Ads.ShowAd(r => { }));
+		Assert.True(DM.mTouchBlockFlag);
+		Engine.RunFrames(180);
+		Assert.False(DM.mTouchBlockFlag);
+		Assert.Equal(Failed, PopupText());
+	}
+
 	// Unity Ads' source is Ready at once after InitAds, while its placement still loads.
 	[Fact]
 	public void ShowAd_ReadySourceThatCannotShow_GivesTouchBack()
